@@ -1,0 +1,4 @@
+namespace FENBEREL
+{
+    public delegate void ConnectionGuideMessage(GuideState state, string Msg);
+}

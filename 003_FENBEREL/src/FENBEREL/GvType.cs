@@ -1,0 +1,13 @@
+namespace FENBEREL
+{
+    public enum GvType
+    {
+        Gv_bool,
+        Gv_int,
+        Gv_float,
+        Gv_double,
+        Gv_string,
+    }
+
+        
+}
