@@ -629,7 +629,6 @@ namespace QuadeRex {
             m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer) container;
         }
         public void Dispose() {
-            this.Finalize();
             System.GC.SuppressFinalize(this);
         }
         /// <summary>

@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using Cubic.PELRATOR.TW;
+using Almedor.PELRATOR.TW;
 using Microsoft.Win32;
 
 namespace FENBEREL.YF
@@ -297,9 +297,9 @@ namespace FENBEREL.YF
                         AccList = string.Empty;
                     }
 
-                    if (TLinkStatus == (int)ELinkStatus.lsReady)
+                    if (TLinkStatus == (int)ELinkStatus.lsLogonOK)
                     {
-                        #region ELinkStatus.lsReady
+                        #region ELinkStatus.lsLogonOK
 
                         Fenvivia.AccRecs accRecs = new Fenvivia.AccRecs();
 

@@ -1058,7 +1058,7 @@ namespace FENBEREL
             int _ExitrStep = 0;
             int _ExitPosition = 0;
 
-            if (base.UseGvData.GetStrategyPosition(GroupSymbolID, ref settingMCStrategyName, ref _ExitPrice, ref _EntryStep, ref _ExitrStep, ref _ExitPosition))
+            if (UseGvData.GetStrategyPosition(GroupSymbolID, ref settingMCStrategyName, ref _ExitPrice, ref _EntryStep, ref _ExitrStep, ref _ExitPosition))
             {
                 WriteLogMsg(MessageLevel.Message, string.Format("從MC策略【{0}】取得資料：出場價位【{1}】 進場檔次調整【{2}】 出場檔次調整【{3}】出場部位【{4}】", settingMCStrategyName, _ExitPrice, _EntryStep, _ExitrStep, _ExitPosition));
                 ExitPrice = _ExitPrice;
@@ -1431,7 +1431,7 @@ namespace FENBEREL
             double thisAmt = thisFilledAmount;
 
             //設定洗價機狀態
-            WM.setDisableOrderState(mcOrderID, (int)apOrder.OrderStatus == 7 ? WashOrderStatus.PartialFilled : WashOrderStatus.Filled);
+            WM.setDisableOrderState(mcOrderID, (int)apOrder.OrderStatus == 7 ? WashOrderStatus.PartialFilled : WashOrderStatus.FullFilled);
 
             //方式一：抓報單時的MC即時報價  方式二：(已棄用)抓對該商品所有MC即時報價的平均
             double trprice = 0;
@@ -3064,7 +3064,7 @@ namespace FENBEREL
                             WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}] OldAPOrderID=[{2}]", apTraderID,orderid,mcNewOrderID));
                         }
                     }
-                    else if (status >= WashOrderStatus.Triggered)
+                    else if (status >= WashOrderStatus.NewOrderSending)
                     {
                         if (neworder.PType_ != OrderPType.SL_Limit)
                         {

@@ -20,7 +20,7 @@ namespace FENBEREL
             mInvoker_.CreateControl();
         }
 
-        private GuideState GuideState_ = GuideState.NullValue;
+        private GuideState GuideState_ = GuideState.None;
         private ConnectionGuideMessage guideMessageHandler_;
         public event ConnectionGuideMessage evGuideMessage
         {

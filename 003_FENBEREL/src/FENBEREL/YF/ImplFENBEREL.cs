@@ -71,7 +71,7 @@ namespace FENBEREL.YF
             : base(ImplFENBEREL.CommonRegKey, Resource.SOLRATIXLogo, ImplFENBEREL.AppCaption, LayoutType.YFLayout)
 
         {
-            Cubic.CSTC.TW.MarketLoader.Initialize(null, Obbera.BrokerCreater.MarketSupport);
+            Almedor.PELRATOR.TW.MarketLoader.Initialize(null, Obbera.BrokerCreater.MarketSupport);
         }
     }
 }

@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ATPluginInterface;
+using Almedor.PELRATOR.TW;
+
+namespace Fenvivia
+{
+    public class APMessageForm : System.Windows.Forms.Form {
+        public void Execute(string message, string caption, bool flag) { throw new NotImplementedException(); }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ATPluginInterface;
+using Almedor.PELRATOR.TW;
+
+namespace Fenvivia
+{
+    public class AccGroupMods {
+        public void Load(string commonRegKey) { throw new NotImplementedException(); }
+        public IEnumerable<string> ModNames { get; }
+    }
+}

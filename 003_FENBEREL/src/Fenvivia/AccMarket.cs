@@ -1,0 +1,13 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ATPluginInterface;
+using Almedor.PELRATOR.TW;
+
+namespace Fenvivia
+{
+    [Flags]
+    public enum AccMarket { None = 1 }
+}

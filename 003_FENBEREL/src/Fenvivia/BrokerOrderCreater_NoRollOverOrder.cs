@@ -1,0 +1,14 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using ATPluginInterface;
+using Almedor.PELRATOR.TW;
+
+namespace Fenvivia
+{
+    public class BrokerOrderCreater_NoRollOverOrder : Fenvivia.BrokerOrderCreater {
+        public BrokerOrderCreater_NoRollOverOrder(SymbolMarket market) : base(market) { }
+    }
+}
