@@ -11,6 +11,8 @@ namespace Almedor.PELRATOR.TW
 namespace Almedor.PELRATOR.TW
 {
     public class MarketLoader {
+        // CONTRACT: the loaded market that holds this broker symbol (TwFut for domestic futures/options, FrFut* for foreign futures, TwStk for stocks), or null.
+        public static SymbolMarket GetSymbolMarket(BrokerSymbol bsymb) { throw new NotImplementedException(); }
         public static AccMarketInfo TwStkAccMarket { get; }
         public static AccMarketInfo TwFutAccMarket { get; }
         public static AccMarketInfo FrStkAccMarket { get; }

@@ -9,6 +9,11 @@ using Almedor.PELRATOR.TW;
 namespace Fenvivia
 {
     public class BaseTradingCenter {
+        // CONTRACT (broker side -> trading center): BrokerConnection calls these.
+        public virtual void OnBrokerConnectionState(BrokerConnection conn, BrokerConnectionState state, string message) { throw new NotImplementedException(); }
+        public virtual void OnAccReady(BrokerConnection conn, AccRecs accRecs) { throw new NotImplementedException(); }
+        public virtual void AddInventoryOutsideOrd(AccRec accRec, BrokerSymbol bsymb, InventoryKind invKind, int quantity, double amount, bool isResetQty) { throw new NotImplementedException(); }
+        public virtual void InventoryChange(AccRec accRec, BrokerSymbol oldbsym, BrokerSymbol newbsym, int quantity) { throw new NotImplementedException(); }
         public static Dictionary<string, string> SymbolPriceScaleGroups;
         public CommonSettings CommonSettings { get; }
         public CommonSettings CommonSettings_;

@@ -9,6 +9,13 @@ using Almedor.PELRATOR.TW;
 namespace Fenvivia
 {
     public class BrokerConnection {
+        // CONTRACT (trading center -> broker side)
+        public BrokerConnectionState State { get { throw new NotImplementedException(); } }
+        public bool IsConnected { get { throw new NotImplementedException(); } }
+        public void Connect() { throw new NotImplementedException(); }
+        public void Disconnect() { throw new NotImplementedException(); }
+        public bool SendNewOrder(BrokerOrder order, out string msgReject) { throw new NotImplementedException(); }
+        public BrokerCancelState CancelOrder(BrokerOrder order) { throw new NotImplementedException(); }
         public BrokerConnection(BrokerConnectionParam param, BaseTradingCenter tradingCenter) { }
         public virtual void Dispose() { throw new NotImplementedException(); }
         public BrokerConnectionParam ConnectionParam { get; }

@@ -45,8 +45,6 @@ namespace Fenvivia
         public virtual void AddSymbolPriceScale(string symbol, object range) { throw new NotImplementedException(); }
         public virtual bool GetGroupOPPrice(string GroupSymbolID, ref double ExitPrice, ref int EntryStep, ref int ExitrStep, ref int ExitPosition) { throw new NotImplementedException(); }
         protected virtual void OnAfterDisconnectClick() { throw new NotImplementedException(); }
-        public virtual void AddInventoryOutsideOrd(AccRec accRec, BrokerSymbol bsymb, InventoryKind invKind, int quantity, double amount, bool isResetQty) { throw new NotImplementedException(); }
-        public virtual void InventoryChange(AccRec accRec, BrokerSymbol oldbsym, BrokerSymbol newbsym, int quantity) { throw new NotImplementedException(); }
         public virtual double getSymbolMarketPrice(string Exchange, string Symbol) { throw new NotImplementedException(); }
         public virtual void DataFeedThreadAbort() { throw new NotImplementedException(); }
         public virtual void DataFeedThreadStart() { throw new NotImplementedException(); }
