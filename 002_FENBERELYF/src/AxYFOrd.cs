@@ -2,6 +2,9 @@ namespace FENBEREL.YF
 {
     using System;
     using System.ComponentModel;
+    using System.Reflection;
+    using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
     using System.Windows.Forms;
     using QuadeRex;
 
@@ -11,6 +14,8 @@ namespace FENBEREL.YF
         private AxHost.ConnectionPointCookie cookie;
         private _DYTMCOrdEvents EventHandler_;
         internal _DYTMCOrd ocx;
+        private IConnectionPoint connectionPoint_;
+        private int adviseCookie_;
 
         /// <summary>
         /// The GUID is the CLSID of the ActiveX control; CreateHandle runs right away so the
@@ -19,7 +24,45 @@ namespace FENBEREL.YF
         public AxYFOrd(_DYTMCOrdEvents evHandler) : base("123EF3EE-622E-426A-BE88-C1804D488613")
         {
             this.EventHandler_ = evHandler;
-            this.CreateHandle();
+            try
+            {
+                this.CreateHandle();
+            }
+            catch (NotSupportedException)
+            {
+                // No ActiveX on this host (Mono): the control is made from the loaded class that
+                // carries its CLSID, as COM's registry would; its server assembly is loaded by name.
+                this.ocx = CreateFromLoadedClass(new Guid("123EF3EE-622E-426A-BE88-C1804D488613"), "BrokerControl") as _DYTMCOrd;
+                if (this.EventHandler_ != null)
+                {
+                    Guid iid = typeof(_DYTMCOrdEvents).GUID;
+                    ((IConnectionPointContainer)this.ocx).FindConnectionPoint(ref iid, out this.connectionPoint_);
+                    this.connectionPoint_.Advise(this.EventHandler_, out this.adviseCookie_);
+                }
+            }
+        }
+
+        private static object CreateFromLoadedClass(Guid clsid, string serverAssembly)
+        {
+            Assembly.Load(serverAssembly);
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
+                foreach (Type type in types)
+                {
+                    if (type.IsClass && !type.IsImport && type.GUID == clsid)
+                        return Activator.CreateInstance(type);
+                }
+            }
+            throw new COMException("Class not registered", unchecked((int)0x80040154));
         }
 
         protected override void AttachInterfaces()
@@ -65,6 +108,19 @@ namespace FENBEREL.YF
                 {
                 }
             }
+            if (this.connectionPoint_ != null)
+            {
+                this.connectionPoint_.Unadvise(this.adviseCookie_);
+                this.connectionPoint_ = null;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            // AxHost under Mono never detaches the sink itself.
+            if (disposing && this.connectionPoint_ != null)
+                this.DetachSink();
+            base.Dispose(disposing);
         }
     }
 }

@@ -1,15 +1,29 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
+using Microsoft.Win32;
 
 namespace Fenvivia
 {
-    public class AccGroupMods {
-        public void Load(string commonRegKey) { throw new NotImplementedException(); }
-        public IEnumerable<string> ModNames { get; }
+    /// <summary>
+    /// Names of the account groups: the subkeys of HKCU\{commonRegKey}\AccGroupMods. Empty until loaded.
+    /// </summary>
+    public class AccGroupMods
+    {
+        private List<string> modNames_ = new List<string>();
+
+        public IEnumerable<string> ModNames
+        {
+            get { return modNames_; }
+        }
+
+        public void Load(string commonRegKey)
+        {
+            List<string> names = new List<string>();
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(commonRegKey + "\\AccGroupMods"))
+            {
+                if (key != null)
+                    names.AddRange(key.GetSubKeyNames());
+            }
+            modNames_ = names;
+        }
     }
 }

@@ -1,12 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum InventoryKind {  }
+    /// <summary>
+    /// How an inventory quantity is given: Net is signed (+ buy, - sell).
+    /// </summary>
+    public enum InventoryKind
+    {
+        Net,
+        Buy,
+        Sell
+    }
 }

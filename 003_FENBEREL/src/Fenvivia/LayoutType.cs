@@ -1,12 +1,9 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum LayoutType { Normal, OEM_FSA, YFLayout }
+    public enum LayoutType
+    {
+        Normal,
+        OEM_FSA,
+        YFLayout
+    }
 }

@@ -1,12 +1,14 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum LogDetailLevel { ExceptionMessage }
+    /// <summary>
+    /// Log detail, compared by value (BaseImplFENBEREL logs extra detail at 3 and 4).
+    /// </summary>
+    public enum LogDetailLevel
+    {
+        None = 0,
+        ExceptionMessage = 1,
+        Normal = 2,
+        Detail = 3,
+        Debug = 4
+    }
 }

@@ -1,13 +1,16 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
 
 namespace Fenvivia
 {
+    /// <summary>
+    /// How a symbol market takes stop orders (SOLRATIXOrderRf): LO sends the trigger alone, MO sends the
+    /// trigger with the stop-limit price.
+    /// </summary>
     [Flags]
-    public enum SymbolMarketFlags { None = 1, StopOrder_LO = 2, StopOrder_MO = 4 }
+    public enum SymbolMarketFlags
+    {
+        None = 0,
+        StopOrder_LO = 1,
+        StopOrder_MO = 2
+    }
 }
