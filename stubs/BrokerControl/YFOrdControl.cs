@@ -440,8 +440,9 @@ namespace BrokerControl
         }
 
         /// <summary>
-        /// New order (FCode 01) or cancel (03): checked and booked at once; the reply carries the
-        /// work ID of the result event, or with SetWaitOrdResult(1) the result itself.
+        /// New order (FCode 01) or cancel (03): checked and booked at once. The reply is
+        /// "id=&lt;work ID&gt;|code|" and the result event "&lt;order number&gt;|code|&lt;sequence number&gt;"
+        /// (with SetWaitOrdResult(1) the reply is that result); a refusal is "|code|message".
         /// </summary>
         private string Send(string fcode, string branch, string accNo, string subNo, string ordNo, string qty, Order order, bool validType)
         {
@@ -483,7 +484,7 @@ namespace BrokerControl
             }
 
             int workID = ++lastWorkID_;
-            string result = string.Join("|", target.SeqNo, OK, accepted != null ? "委託成功" : "刪單成功");
+            string result = string.Join("|", target.OrderNo, OK, target.SeqNo);
             if (!waitOrdResult_)
             {
                 if (target.Foreign)
@@ -497,7 +498,7 @@ namespace BrokerControl
                 Fill(target);
             else if (accepted == null || target.Status != accepted.Status)
                 Report(target);
-            return waitOrdResult_ ? result : string.Join("|", "id=" + workID, OK, "傳送成功");
+            return waitOrdResult_ ? result : string.Join("|", "id=" + workID, OK, string.Empty);
         }
 
         /// <summary>

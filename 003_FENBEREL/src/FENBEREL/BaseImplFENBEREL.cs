@@ -1153,8 +1153,8 @@ namespace FENBEREL
         {
             {
                 WriteLogMsg(MessageLevel.Message, " DataFeedThreadStart");
-                washTread.Start();
                 dataFeedThredWorking = true;
+                washTread.Start();
             }
         }
         

@@ -1,12 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum APOrderStatus { PendingCancel }
+    /// <summary>
+    /// BaseImplFENBEREL compares with 7 for a partly filled order.
+    /// </summary>
+    public enum APOrderStatus
+    {
+        None = 0,
+        Sending = 1,
+        Rejected = 2,
+        Submitted = 3,
+        PendingCancel = 4,
+        Canceled = 5,
+        Filled = 6,
+        PartiallyFilled = 7
+    }
 }

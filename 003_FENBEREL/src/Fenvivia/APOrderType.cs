@@ -1,12 +1,14 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum APOrderType { WashOut, WashOutPending }
+    /// <summary>
+    /// Bit 32 marks the orders of the wash machine: WashOut is held here unsent until its price is touched,
+    /// WashOutPending is the order the wash machine sent once it was (BaseImplFENBEREL masks with 32 and
+    /// compares with 33).
+    /// </summary>
+    public enum APOrderType
+    {
+        Normal = 0,
+        WashOut = 32,
+        WashOutPending = 33
+    }
 }

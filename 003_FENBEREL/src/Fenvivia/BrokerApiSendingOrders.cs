@@ -1,17 +1,43 @@
-using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
 
 namespace Fenvivia
 {
-    public class BrokerApiSendingOrders<TKey, TOrder> {
-        public bool IsEmpty { get; }
-        public void Clear() { throw new NotImplementedException(); }
-        public void AddBrokerOrder(TKey key, TOrder order) { throw new NotImplementedException(); }
-        public TOrder TryGetBrokerOrderAndRemove(TKey key) { throw new NotImplementedException(); }
+    /// <summary>
+    /// Orders whose asynchronous send or cancel result has not arrived yet, keyed by the broker API's request ID.
+    /// </summary>
+    public class BrokerApiSendingOrders<TKey, TOrder>
+    {
+        private readonly Dictionary<TKey, TOrder> orders_ = new Dictionary<TKey, TOrder>();
+
+        public bool IsEmpty
+        {
+            get { lock (orders_) return orders_.Count == 0; }
+        }
+
+        public void Clear()
+        {
+            lock (orders_)
+                orders_.Clear();
+        }
+
+        public void AddBrokerOrder(TKey key, TOrder order)
+        {
+            lock (orders_)
+                orders_[key] = order;
+        }
+
+        /// <summary>
+        /// The order sent under key, removed; default (null) when there is none.
+        /// </summary>
+        public TOrder TryGetBrokerOrderAndRemove(TKey key)
+        {
+            TOrder order;
+            lock (orders_)
+            {
+                if (orders_.TryGetValue(key, out order))
+                    orders_.Remove(key);
+            }
+            return order;
+        }
     }
 }

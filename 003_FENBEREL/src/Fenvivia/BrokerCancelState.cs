@@ -1,12 +1,14 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum BrokerCancelState {  }
+    /// <summary>
+    /// What BrokerConnection.CancelOrder did with a cancel request.
+    /// </summary>
+    public enum BrokerCancelState
+    {
+        CancelSent,
+        CancelSending,
+        CancelFailed,
+        NotWorkingOrder,
+        NotConnected
+    }
 }

@@ -1,12 +1,22 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum BrokerConnectionState { Inited, Connecting, Connected, Offline, Reconnecting, Disconnecting, Disconnected, BrokerDisconnected, WaitToDisconnected, WaitToDisconnecting }
+    /// <summary>
+    /// Disconnected -> Connecting -> (logon OK) Inited -> (order and inventory queries answered) Connected.
+    /// A broken link after the accounts were ready gives Offline and a reconnect (Reconnecting, Connecting).
+    /// Disconnecting/WaitToDisconnecting (sends still waiting for their results) -> Disconnected.
+    /// BrokerDisconnected is what a connection reports for a lost link; it is passed on as Offline or Disconnected.
+    /// </summary>
+    public enum BrokerConnectionState
+    {
+        Inited,
+        Connecting,
+        Connected,
+        Offline,
+        Reconnecting,
+        Disconnecting,
+        Disconnected,
+        BrokerDisconnected,
+        WaitToDisconnected,
+        WaitToDisconnecting
+    }
 }

@@ -1,14 +1,17 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public class BrokerOrderCreater_NoRollOverOrder : Fenvivia.BrokerOrderCreater {
-        public BrokerOrderCreater_NoRollOverOrder(SymbolMarket market) : base(market) { }
+    /// <summary>
+    /// A creater for a market without roll-over orders.
+    /// </summary>
+    public class BrokerOrderCreater_NoRollOverOrder : BrokerOrderCreater
+    {
+        public BrokerOrderCreater_NoRollOverOrder(SymbolMarket market) : base(market)
+        {
+        }
+
+        public sealed override BrokerOrder CreateRollOverOrder(IBrokerOrderOwner owner, AccRec accRec, BrokerSymbol bsymb, int newDeliveryYYYYMM, int qtyInventory, InventoryRollOverMethod method, OrderEType etype)
+        {
+            return null;
+        }
     }
 }

@@ -1,12 +1,7 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
+    /// <summary>
+    /// Rebuilds an order of one class from its persisted fields (BrokerOrder.AddRestorer, BrokerOrder.Restore).
+    /// </summary>
     public delegate BrokerOrder BrokerOrderRestoreHandler(IBrokerOrderOwner owner, AccRec accRec, BrokerSymbol bsymb, PersistentSplitter ps);
 }

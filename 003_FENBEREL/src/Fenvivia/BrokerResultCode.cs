@@ -1,14 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public class BrokerResultCode {
+    public static class BrokerResultCode
+    {
+        /// <summary>
+        /// Result code for a server-side error of the broker; not a number, so BrokerOrder.ResultCode becomes -1.
+        /// </summary>
         public const string FlagAlmedorServerError = "FlagAlmedorServerError";
     }
 }

@@ -1,12 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum BrokerResultType { SendingNew, SendingCancel, OnOrderStatus }
+    /// <summary>
+    /// What a broker result answers: the sending of a new order, the sending of a cancel, or an order report.
+    /// </summary>
+    public enum BrokerResultType
+    {
+        SendingNew,
+        SendingCancel,
+        OnOrderStatus
+    }
 }

@@ -1,14 +1,41 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
 
 namespace Fenvivia
 {
-    public class BrokerTDayUnchangeWorkingOrders {
-        public BrokerOrder TryGetAndRemove(int tday, string seqNo) { throw new NotImplementedException(); }
+    /// <summary>
+    /// Orders that were working when the accounts became ready again, waiting for the broker's order query to
+    /// list them for the trading day; those it does not list have had their trading day changed.
+    /// </summary>
+    public class BrokerTDayUnchangeWorkingOrders
+    {
+        private readonly List<BrokerOrder> orders_ = new List<BrokerOrder>();
+
+        public void AddBrokerOrder(BrokerOrder order)
+        {
+            lock (orders_)
+                orders_.Add(order);
+        }
+
+        public BrokerOrder TryGetAndRemove(int tday, string seqNo)
+        {
+            lock (orders_)
+            {
+                BrokerOrder order = orders_.Find(o => o.TDay == tday && o.SeqNo == seqNo);
+                if (order != null)
+                    orders_.Remove(order);
+                return order;
+            }
+        }
+
+        public List<BrokerOrder> TakeAll(Predicate<BrokerOrder> match)
+        {
+            lock (orders_)
+            {
+                List<BrokerOrder> taken = orders_.FindAll(o => match == null || match(o));
+                orders_.RemoveAll(o => taken.Contains(o));
+                return taken;
+            }
+        }
     }
 }

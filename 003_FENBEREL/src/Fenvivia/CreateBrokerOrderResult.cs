@@ -1,12 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum CreateBrokerOrderResult { ResultOK, AccMarketNotSupport, NoRollOverOrder, NoSpreadOrder }
+    public enum CreateBrokerOrderResult
+    {
+        ResultOK,
+        AccMarketNotSupport,
+        NoRollOverOrder,
+        NoSpreadOrder
+    }
 }

@@ -1,14 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public interface IBrokerCreater {
+    /// <summary>
+    /// A broker's entry point: loads its market settings and registers its connection creaters and order restorers.
+    /// </summary>
+    public interface IBrokerCreater
+    {
         void LoadMarketConfig();
         void Initialize(BrokerConnectionsTradingCenter tradingCenter);
     }

@@ -1,14 +1,12 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public interface IBrokerOrderOwner {
+    /// <summary>
+    /// Who placed a broker order. The order calls its owner when the broker reports a change; an order that
+    /// the broker reports but nobody here placed has no owner. A refusal that BrokerConnection.SendNewOrder
+    /// returns as false (with its message) is not reported again.
+    /// </summary>
+    public interface IBrokerOrderOwner
+    {
         // CONTRACT (broker side -> owner): a BrokerOrder calls its owner when the broker reports a change.
         void OnBrokerOrderSubmitted(BrokerOrder border);
         void OnBrokerOrderRejected(BrokerOrder border);

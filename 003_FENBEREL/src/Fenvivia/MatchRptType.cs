@@ -1,12 +1,11 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum MatchRptType { Summary }
+    /// <summary>
+    /// Summary: the reported quantity and amount are the order's totals so far; Each: they are one fill.
+    /// </summary>
+    public enum MatchRptType
+    {
+        Summary,
+        Each
+    }
 }

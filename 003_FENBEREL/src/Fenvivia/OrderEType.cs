@@ -1,12 +1,15 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public enum OrderEType { None, New, Cover, Roll, Entry, Exit }
+    /// <summary>
+    /// Open/close kind of an order: New (Entry) opens, Cover (Exit) leaves it to the broker, Roll closes.
+    /// </summary>
+    public enum OrderEType
+    {
+        None = 0,
+        New = 1,
+        Entry = New,
+        Cover = 2,
+        Exit = Cover,
+        Roll = 3
+    }
 }

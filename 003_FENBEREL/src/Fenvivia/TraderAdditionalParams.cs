@@ -1,14 +1,13 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
 
 namespace Fenvivia
 {
-    public class TraderAdditionalParams {
+    /// <summary>
+    /// The host keeps these per trader (serialised through MTPA_ITPSerializable): the account and the strategy.
+    /// </summary>
+    [Serializable]
+    public class TraderAdditionalParams
+    {
         public string BranchID { get; set; }
         public string AcNo { get; set; }
         public string SubAcNo { get; set; }
