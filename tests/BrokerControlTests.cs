@@ -15,7 +15,6 @@ namespace Tests
     /// (stubs/BrokerControl): logon, orders, fills, cancels and the queries made on connect.
     /// Each test gets its own accounts file, hence its own trading-server state.
     /// </summary>
-    [Collection("BrokerControl")]
     public class BrokerControlTests : IDisposable
     {
         private readonly string dir_ = Path.Combine(Path.GetTempPath(), "brokerctl-" + Guid.NewGuid().ToString("N"));

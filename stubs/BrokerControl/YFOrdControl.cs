@@ -10,9 +10,10 @@
  * the quote source's ticks file (env QUOTE_TICKS, default ticks.txt beside this assembly; a
  * contract's last line there gives its last price): market orders fill at that price, limit orders
  * fill at it when marketable and otherwise work until cancelled (IOC/FOK ones are killed), stop
- * orders work until that price reaches their trigger. Events are queued to the thread that made the
- * control, as an ActiveX control posts them to its window, so they reach the sinks after the call
- * that caused them has returned. The 8-digit error codes and their texts are the stand-in's own.
+ * orders trigger when that price has reached their trigger and otherwise work. Events are queued to
+ * the thread that made the control, as an ActiveX control posts them to its window, so they reach
+ * the sinks after the call that caused them has returned. The 8-digit error codes and their texts
+ * are the stand-in's own.
  */
 using System;
 using System.Collections.Generic;
@@ -148,7 +149,7 @@ namespace BrokerControl
         {
             window_.BeginInvoke((MethodInvoker)delegate
             {
-                Log(text);
+                Log("{0}", text);
                 _DYTMCOrdEvents[] sinks;
                 lock (sinks_)
                     sinks = sinks_.Values.ToArray();

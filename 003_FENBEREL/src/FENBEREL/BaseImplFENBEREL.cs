@@ -2717,7 +2717,7 @@ namespace FENBEREL
 
         public virtual object DeSerializeConnectionParams(byte[] Stream)
         {
-            return Tools.DeSerializeImpl<BrokerConnectionParams>(Stream);
+            return Tools.DeSerializeImpl<BrokerConnectionParam>(Stream);
         }
         #endregion
 

@@ -402,14 +402,14 @@ namespace Fenvivia
         }
 
         /// <summary>
-        /// Refusal of a send that BrokerConnection.SendNewOrder returns to its caller.
+        /// Refusal of a send that BrokerConnection.SendNewOrder returns to its caller (the owner is not called).
         /// </summary>
         internal void SetSendRefused(string message)
         {
             if (ResultCode == 0)
                 ResultCode = -1;
             LastMessage = message;
-            SetRejected();
+            rejected_ = true;
         }
 
         /// <summary>

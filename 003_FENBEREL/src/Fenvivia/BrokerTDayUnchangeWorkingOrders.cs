@@ -21,9 +21,11 @@ namespace Fenvivia
         {
             lock (orders_)
             {
-                BrokerOrder order = orders_.Find(o => o.TDay == tday && o.SeqNo == seqNo);
-                if (order != null)
-                    orders_.Remove(order);
+                BrokerOrder order = orders_.Find(o => !string.IsNullOrEmpty(o.SeqNo) && o.SeqNo == seqNo && (o.TDay == tday || o.TDay == 0));
+                if (order == null)
+                    return null;
+                orders_.Remove(order);
+                order.SetOrderKey(tday, seqNo);
                 return order;
             }
         }
