@@ -23,7 +23,7 @@ namespace Tests
             Assert.Equal(2, list.Count);
             AccRec fut = (AccRec)list[0];
             AccRec both = (AccRec)list[1];
-            Assert.Equal("F001-1234567", fut.AccKey);
+            Assert.Equal("F001-1234567-", fut.AccKey);
             Assert.Equal("F002-7654321-01", both.AccKey);
             Assert.Equal(2, (int)fut.AccMarket);
             Assert.Equal(3, (int)both.AccMarket);

@@ -19,7 +19,7 @@ namespace Tests
     public class QuoteTests : IDisposable
     {
         private const string Txf = "1|TAIFEX|TXFA7|2027/01/20|200|TXF";
-        private const string Cl = "1|NYMEX|CL2702|2027/01/20|1000|CL";
+        private const string Cl = "1|NYMEX|CLG27|2027/02/19|1000|CL";
 
         private readonly string ticks_ = Path.GetTempFileName();
         private readonly Recorder host_ = new Recorder();
@@ -107,7 +107,7 @@ namespace Tests
         {
             ImplFENBEREL plugin = Start(null,
                 "TAIFEX,TXFA7,2027/01/05 08:45:00,18000,17999,18001,120",
-                "NYMEX,CL2702,2027/01/05 08:45:00,71.25,71.24,71.26,5000",
+                "NYMEX,CLG27,2027/01/05 08:45:00,71.25,71.24,71.26,5000",
                 "TAIFEX,TXFA7,2027/01/05 08:45:01,18002,18001,18003,135",
                 "TAIFEX,TXFA7,2027/01/05 08:45:03,18005,18004,18006,150");
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Txf);
@@ -125,7 +125,7 @@ namespace Tests
         {
             ImplFENBEREL plugin = Start(null,
                 "TAIFEX,TXFA7,2027/01/05 09:00:10,18000,17999,18001,100",
-                "NYMEX,CL2702,2027/01/05 09:00:00,71.00,70.99,71.01,10");
+                "NYMEX,CLG27,2027/01/05 09:00:00,71.00,70.99,71.01,10");
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Txf);
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Cl);
             Assert.True(Pump(() => host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 18000) && host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71)));
@@ -133,14 +133,14 @@ namespace Tests
             // Each later CL tick marks that the TXF tick appended before it has been through the tick queue.
             File.AppendAllText(ticks_, "TAIFEX,TXFA7,2027/01/05 09:00:06,17900,17899,17901,110\n");
             Thread.Sleep(200);
-            File.AppendAllText(ticks_, "NYMEX,CL2702,2027/01/05 09:00:01,71.10,71.09,71.11,20\n");
+            File.AppendAllText(ticks_, "NYMEX,CLG27,2027/01/05 09:00:01,71.10,71.09,71.11,20\n");
             Assert.True(Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.1)));
             Assert.False(host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 17900));
             Assert.Equal(18000, plugin.getSymbolMarketPrice("TAIFEX", "TXFA7"));
 
             File.AppendAllText(ticks_, "TAIFEX,TXFA7,2027/01/05 09:00:07,17950,17949,17951,120\n");
             Thread.Sleep(200);
-            File.AppendAllText(ticks_, "NYMEX,CL2702,2027/01/05 09:00:02,71.20,71.19,71.21,30\n");
+            File.AppendAllText(ticks_, "NYMEX,CLG27,2027/01/05 09:00:02,71.20,71.19,71.21,30\n");
             Assert.True(Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.2)));
             Assert.Equal(17950, host_.Last(Txf, MTPA_RTPriceType._rtpType_TradePrice));
             Assert.Equal(17950, plugin.getSymbolMarketPrice("TAIFEX", "TXFA7"));

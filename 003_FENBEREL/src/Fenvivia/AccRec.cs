@@ -38,9 +38,8 @@ namespace Fenvivia
 
         private static string MakeKey(string brokerNo, string accNo, string subNo)
         {
-            string key = (brokerNo ?? string.Empty).Trim() + "-" + (accNo ?? string.Empty).Trim();
-            subNo = (subNo ?? string.Empty).Trim();
-            return (subNo.Length == 0) ? key : key + "-" + subNo;
+            // Always branch-account-subaccount: the plug-in splits account names on '-' into three parts.
+            return string.Format("{0}-{1}-{2}", (brokerNo ?? string.Empty).Trim(), (accNo ?? string.Empty).Trim(), (subNo ?? string.Empty).Trim());
         }
 
         internal static AccRec Register(AccRec accRec)
@@ -51,6 +50,8 @@ namespace Fenvivia
             }
             return accRec;
         }
+
+        public static string[] AccKeys { get { lock (allAccRecs_) { return new List<string>(allAccRecs_.Keys).ToArray(); } } }
 
         public static AccRec TryGetAccRec(string brokerNo, string accNo, string subNo)
         {

@@ -48,22 +48,29 @@ namespace Fenvivia
         }
 
         /// <summary>
-        /// Runs the work later on the invoker control's thread (at once when its handle is gone).
+        /// Runs the work later on the invoker control's thread; dropped once the trading center is uninitialised.
+        /// A failing piece of work is logged.
         /// </summary>
         public void Post(MethodInvoker work)
         {
-            try
+            if (invokerControl_.IsDisposed)
+                return;
+            invokerControl_.BeginInvoke((MethodInvoker)delegate
             {
-                if (invokerControl_.IsHandleCreated && !invokerControl_.IsDisposed)
+                try
                 {
-                    invokerControl_.BeginInvoke(work);
-                    return;
+                    work();
                 }
-            }
-            catch (InvalidOperationException)
-            {
-            }
-            work();
+                catch (Exception ex)
+                {
+                    WriteErrLogMsg("Post Exception:" + ex);
+                }
+            });
+        }
+
+        protected void DisposeInvoker()
+        {
+            invokerControl_.Dispose();
         }
 
         //=================================================================

@@ -75,6 +75,7 @@ namespace Fenvivia
             connections_.Clear();
             foreach (APTrader trader in Traders)
                 DeleteTrader(trader.APTraderID);
+            DisposeInvoker();
             WriteLogMsg(MessageLevel.Message, "TradingCenter Uninitialize");
         }
 

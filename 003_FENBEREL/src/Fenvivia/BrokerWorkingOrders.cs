@@ -8,7 +8,7 @@ namespace Fenvivia
     /// </summary>
     public class BrokerWorkingOrders
     {
-        private readonly List<BrokerOrder> orders_ = new List<BrokerOrder>();
+        protected readonly List<BrokerOrder> orders_ = new List<BrokerOrder>();
 
         public int Count
         {
