@@ -73,22 +73,6 @@ namespace Tests
             return plugin_;
         }
 
-        /// <summary>
-        /// Runs this thread's messages (the plug-in's guide events and its report timer) until done or 15 s.
-        /// </summary>
-        private static bool Pump(Func<bool> done)
-        {
-            DateTime until = DateTime.Now.AddSeconds(15);
-            while (!done())
-            {
-                if (DateTime.Now > until)
-                    return false;
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            return true;
-        }
-
         private static GuideState GuideStateOf(ImplFENBEREL plugin)
         {
             FieldInfo guide = typeof(BaseImplFENBEREL).GetField("mcdfGuide", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -112,7 +96,7 @@ namespace Tests
                 "TAIFEX,TXFA7,2027/01/05 08:45:03,18005,18004,18006,150");
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Txf);
 
-            Assert.True(Pump(() => host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 18005)
+            Assert.True(TradingCenterTests.Pump(() => host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 18005)
                 && host_.Has(Txf, MTPA_RTPriceType._rtpType_BidPrice, 18004)
                 && host_.Has(Txf, MTPA_RTPriceType._rtpType_AskPrice, 18006)), string.Join("\n", host_.RealTime));
             Assert.True(plugin.IsProfessional);
@@ -128,20 +112,20 @@ namespace Tests
                 "NYMEX,CLG27,2027/01/05 09:00:00,71.00,70.99,71.01,10");
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Txf);
             ((MTPA_ITradingPluginSymbology)plugin).SubscribeToRT(Cl);
-            Assert.True(Pump(() => host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 18000) && host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71)));
+            Assert.True(TradingCenterTests.Pump(() => host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 18000) && host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71)));
 
             // Each later CL tick marks that the TXF tick appended before it has been through the tick queue.
             File.AppendAllText(ticks_, "TAIFEX,TXFA7,2027/01/05 09:00:06,17900,17899,17901,110\n");
             Thread.Sleep(200);
             File.AppendAllText(ticks_, "NYMEX,CLG27,2027/01/05 09:00:01,71.10,71.09,71.11,20\n");
-            Assert.True(Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.1)));
+            Assert.True(TradingCenterTests.Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.1)));
             Assert.False(host_.Has(Txf, MTPA_RTPriceType._rtpType_TradePrice, 17900));
             Assert.Equal(18000, plugin.getSymbolMarketPrice("TAIFEX", "TXFA7"));
 
             File.AppendAllText(ticks_, "TAIFEX,TXFA7,2027/01/05 09:00:07,17950,17949,17951,120\n");
             Thread.Sleep(200);
             File.AppendAllText(ticks_, "NYMEX,CLG27,2027/01/05 09:00:02,71.20,71.19,71.21,30\n");
-            Assert.True(Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.2)));
+            Assert.True(TradingCenterTests.Pump(() => host_.Has(Cl, MTPA_RTPriceType._rtpType_TradePrice, 71.2)));
             Assert.Equal(17950, host_.Last(Txf, MTPA_RTPriceType._rtpType_TradePrice));
             Assert.Equal(17950, plugin.getSymbolMarketPrice("TAIFEX", "TXFA7"));
         }
@@ -151,7 +135,7 @@ namespace Tests
         {
             ImplFENBEREL plugin = Start(string.Empty, "TAIFEX,TXFA7,2027/01/05 08:45:00,18000,17999,18001,120");
             // A failed logon stops the guide, which reports the pipe as disconnected.
-            Assert.True(Pump(() => GuideStateOf(plugin) == GuideState.PipeDisconnect));
+            Assert.True(TradingCenterTests.Pump(() => GuideStateOf(plugin) == GuideState.PipeDisconnect));
             Assert.False(plugin.IsProfessional);
 
             MTPA_SOrder3 order = new MTPA_SOrder3();

@@ -94,10 +94,14 @@ namespace Tests
                 ((MTPA_ITradingPlugin)plugin_).Uninitialize();
             File.Delete(ticks_);
             File.Delete(outbox_);
+            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ImplFENBEREL.CommonRegKey + "\\CommonSettings"))
+            {
+                k.DeleteValue("IsCheckCloseOrder", false);
+            }
             Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(ImplFENBEREL.CommonRegKey + "\\Strategies", false);
         }
 
-        private static bool Pump(Func<bool> done)
+        internal static bool Pump(Func<bool> done)
         {
             DateTime until = DateTime.Now.AddSeconds(15);
             while (!done())
@@ -160,6 +164,9 @@ namespace Tests
         /// <summary>
         /// With the strategy's SMS notices on, the order sent and its fill also go to the SMS outbox.
         /// </summary>
+        /// <summary>
+        /// The broker's refusal reaches the host as a failed connection with the broker's reason.
+        /// </summary>
         [Fact]
         public void RefusedLogonReportsTheFailure()
         {
@@ -167,9 +174,8 @@ namespace Tests
             Start(false);
             ((MTPA_ITradingPlugin)plugin_).Connect(null);
 
-            Assert.True(Pump(() => host_.Has("state _cnsFailed")), host_.ToString());
+            Assert.True(Pump(() => host_.Has("state _cnsFailed 登入失敗(lsPassError)")), host_.ToString());
             Assert.False(((MTPA_ITradingPlugin)plugin_).IsConnected);
-            Assert.True(false, host_.ToString());
         }
 
         [Fact]
@@ -215,6 +221,39 @@ namespace Tests
             int id = Place(1, MTPA_OrdrCtgry._ordCatMarket, MTPA_OrdrActn._ordActnBuy, 0, 0);
 
             Assert.True(host_.Has(string.Format("order {0} _ordStatusRejected 0 0 [1:{0}]委託拒絕，非專業版用戶", id)), host_.ToString());
+        }
+
+        /// <summary>
+        /// With the close check on, a market order of the host's own trader that would reverse its position asks
+        /// first; answered No, it is refused.
+        /// </summary>
+        [Fact]
+        public void ReversingMarketOrderIsAskedAndRefusedOnNo()
+        {
+            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ImplFENBEREL.CommonRegKey + "\\CommonSettings"))
+            {
+                k.SetValue("IsCheckCloseOrder", "True");
+            }
+            Start(true);
+            int buy = Place(-2, MTPA_OrdrCtgry._ordCatMarket, MTPA_OrdrActn._ordActnBuy, 0, 0);
+            Assert.True(Pump(() => host_.Has(string.Format("order {0} _ordStatusFilled", buy))), host_.ToString());
+            string asked = null;
+            EventHandler answer = (sender, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is CheckOrdersDlg && f.Visible).ToList())
+                {
+                    asked = string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text));
+                    f.DialogResult = DialogResult.No;
+                }
+            };
+            Application.Idle += answer;
+            MTPA_SOrder3 sell = Order(MTPA_OrdrCtgry._ordCatMarket, MTPA_OrdrActn._ordActnSell, 0, 0);
+            sell.Quantity = 2;
+            int id = ((MTPA_ITradingPlugin3)plugin_).PlaceOrder(-2, Txf, Account, Params(), sell);
+            Application.Idle -= answer;
+
+            Assert.Contains("反轉單", asked);
+            Assert.True(host_.Has(string.Format("order {0} _ordStatusRejected 0 0 [-2:{0}]使用者取消委託", id)), host_.ToString());
         }
 
         /// <summary>

@@ -209,7 +209,13 @@ namespace Fenvivia
 
         protected IList<APTrader> Traders
         {
-            get { lock (traders_) { return new List<APTrader>(traders_.Values); } }
+            get
+            {
+                lock (traders_)
+                {
+                    return new List<APTrader>(traders_.Values);
+                }
+            }
         }
 
         private static bool IsStopType(OrderPType ptype)

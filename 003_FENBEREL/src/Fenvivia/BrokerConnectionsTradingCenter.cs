@@ -19,6 +19,9 @@ namespace Fenvivia
         private AccRecs accRecs_ = new AccRecs();
         private volatile bool isProfessional_;
         private bool connecting_;
+        private readonly string caption_;
+        private LayoutType layout_;
+        private BrokerConnectionState connectionState_;
 
         public bool dataFeedThredWorking;
         public string ArkLogonID_;
@@ -30,14 +33,11 @@ namespace Fenvivia
         public BrokerConnectionsTradingCenter(string commonRegKey, string defaultLogPath, string logPreFileName, Icon icon, string caption, bool checkWebVer)
             : base(commonRegKey, defaultLogPath, logPreFileName)
         {
-            Caption = caption;
+            caption_ = caption;
             checkOrdersDlg_ = new CheckOrdersDlg();
         }
 
-        public string Caption { get; private set; }
         public string BrokerID { get; set; }
-        public LayoutType Layout { get; private set; }
-        public BrokerConnectionState ConnectionState { get; private set; }
 
         /// <summary>
         /// The accounts of the connection that reported them last.
@@ -54,7 +54,7 @@ namespace Fenvivia
 
         public void SetLayout(LayoutType layout)
         {
-            Layout = layout;
+            layout_ = layout;
         }
 
         public void Initialize()
@@ -62,7 +62,7 @@ namespace Fenvivia
             foreach (IBrokerConnectionCreater creater in creaters_.Values)
                 creater.Initialize(this);
             LoadStrategy();
-            WriteLogMsg(MessageLevel.Message, "TradingCenter Initialize " + Caption);
+            WriteLogMsg(MessageLevel.Message, "TradingCenter Initialize " + caption_);
         }
 
         public void Uninitialize()
@@ -157,7 +157,7 @@ namespace Fenvivia
 
         protected virtual void SetConnectionState(BrokerConnectionState newstat)
         {
-            ConnectionState = newstat;
+            connectionState_ = newstat;
         }
 
         /// <summary>

@@ -1,14 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using ATPluginInterface;
-using Almedor.PELRATOR.TW;
-
 namespace Fenvivia
 {
-    public interface IConnectForAccs {
+    /// <summary>
+    /// What the trader property window needs of the plug-in to offer the accounts: connect to list them.
+    /// </summary>
+    public interface IConnectForAccs
+    {
         bool IsConnected { get; }
         void Connect();
         void Disconnect();
