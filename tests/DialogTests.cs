@@ -127,9 +127,23 @@ namespace Tests
     /// </summary>
     public class DialogTests
     {
+        private class Plugin : MTPA_ITradingPlugin
+        {
+            public bool IsConnected { get { return false; } }
+            public void Initialize(MTPA_HOST_ITradingPluginEvents host) { }
+            public void Uninitialize() { }
+            public void CreateTrader(string brokerSymbolName, int traderID) { }
+            public void DeleteTrader(int traderID) { }
+            public int PlaceOrder(int traderID, string brokerSymbolName, object additionalParams, MTPA_SOrder order) { return 0; }
+            public void CancelOrder(int traderID, int orderID) { }
+            public void Connect(object connectionParams) { }
+            public void Disconnect() { }
+        }
+
         private class Host : MTPA_HOST_ITradingPlugin
         {
-            public object Plugin { get { return null; } }
+            private static readonly Plugin plugin_ = new Plugin();
+            public object Plugin { get { return plugin_; } }
             public object TraderAdditionalParams { get; set; }
         }
 
