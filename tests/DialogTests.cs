@@ -58,7 +58,13 @@ namespace Tests
             while (!stop_)
             {
                 Thread.Sleep(300);
-                foreach (Form f in VisibleForms())
+                List<Form> visible = VisibleForms();
+                lock (done_)
+                {
+                    // A form shown again (hidden, not closed, in between) is answered again.
+                    done_.RemoveWhere(f => !visible.Contains(f));
+                }
+                foreach (Form f in visible)
                 {
                     lock (done_)
                     {
@@ -202,7 +208,7 @@ namespace Tests
             {
                 Assert.False(dlg.ExcuteCloseOrder("F002000-1234567", "賣出", "平倉單", 2));
                 button = "btnYes";
-                Assert.True(dlg.ExcuteCloseOrder("F002000-1234567", "買進", "反轉單", 4));
+                Assert.True(new CheckOrdersDlg().ExcuteCloseOrder("F002000-1234567", "買進", "反轉單", 4));
             }
         }
 
