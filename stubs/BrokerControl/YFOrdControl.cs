@@ -16,6 +16,7 @@
  * are the stand-in's own.
  */
 using System;
+using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -363,6 +364,16 @@ namespace BrokerControl
         }
 
         /// <summary>
+        /// A foreign quote code (product, month letter F..Z, two-digit year, e.g. CLG27) as the
+        /// order's product + YYMM code (CL2702); any other code unchanged.
+        /// </summary>
+        private static string ToYYMMForeign(string code)
+        {
+            Match m = Regex.Match(code, @"^([A-Z0-9]+?)([FGHJKMNQUVXZ])(\d{2})$");
+            return m.Success ? string.Format("{0}{1}{2:D2}", m.Groups[1].Value, m.Groups[3].Value, "FGHJKMNQUVXZ".IndexOf(m.Groups[2].Value[0]) + 1) : code;
+        }
+
+        /// <summary>
         /// The last price and exchange of a contract: its last line in the quote ticks file
         /// (exchange,symbol,yyyy/MM/dd HH:mm:ss,last,bid,ask,volume).
         /// </summary>
@@ -377,7 +388,7 @@ namespace BrokerControl
             {
                 string[] f = line.Split(',');
                 double price;
-                if (f.Length >= 4 && f[1].Trim() == symbol && double.TryParse(f[3], NumberStyles.Float, CultureInfo.InvariantCulture, out price))
+                if (f.Length >= 4 && (f[1].Trim() == symbol || ToYYMMForeign(f[1].Trim()) == symbol) && double.TryParse(f[3], NumberStyles.Float, CultureInfo.InvariantCulture, out price))
                 {
                     last = price;
                     exchange = f[0].Trim();
