@@ -45,16 +45,6 @@ namespace Tests
             }
         }
 
-        private class Owner : IBrokerOrderOwner
-        {
-            public readonly List<string> Events = new List<string>();
-            public void OnBrokerOrderSubmitted(BrokerOrder border) { Events.Add("submitted"); }
-            public void OnBrokerOrderRejected(BrokerOrder border) { Events.Add("rejected " + border.LastMessage); }
-            public void OnBrokerOrderFilled(BrokerOrder border, int thisFilled, double thisFilledAmount) { Events.Add(string.Format("filled {0} {1}", thisFilled, thisFilledAmount)); }
-            public void OnBrokerOrderCanceled(BrokerOrder border, int thisCanceled) { Events.Add("canceled " + thisCanceled); }
-            public void OnBrokerOrderTDayChanged(BrokerOrder border, int thisWorkingQty) { }
-        }
-
         public BrokerControlTests()
         {
             Directory.CreateDirectory(dir_);
@@ -91,28 +81,13 @@ namespace Tests
             }
         }
 
-        /// <summary>
-        /// Runs the message loop (the control's events and the connection's BeginInvoke) until done() or 5 s.
-        /// </summary>
-        private static bool Pump(Func<bool> done)
-        {
-            DateTime end = DateTime.Now.AddSeconds(5);
-            while (!done() && DateTime.Now < end)
-            {
-                Application.DoEvents();
-                Thread.Sleep(10);
-            }
-            Application.DoEvents();
-            return done();
-        }
-
         private SOLRATIXConnection Connect(string password)
         {
             var param = new BrokerConnectionParam(true, "元大期貨", "A123456789", password, "127.0.0.1:7000", string.Empty, string.Empty, string.Empty);
             var conn = new SOLRATIXConnection(param, center_);
             conns_.Add(conn);
             conn.Connect();
-            Pump(() => conn.State == BrokerConnectionState.Connected || conn.State == BrokerConnectionState.Disconnected);
+            TradingCenterTests.Pump(() => conn.State == BrokerConnectionState.Connected || conn.State == BrokerConnectionState.Disconnected);
             return conn;
         }
 
@@ -121,7 +96,7 @@ namespace Tests
             return conn.AccRecs.Cast<AccRec>().Single(a => a.AccNo == accNo);
         }
 
-        private static BrokerOrder Send(SOLRATIXConnection conn, Owner owner, string symbolKey, OrderPType ptype, double price, int qty)
+        private static BrokerOrder Send(SOLRATIXConnection conn, RecordingOrderOwner owner, string symbolKey, OrderPType ptype, double price, int qty)
         {
             AccRec accRec = Account(conn, "1234567");
             BrokerSymbol bsymb = new BrokerSymbol(symbolKey);
@@ -158,11 +133,11 @@ namespace Tests
         public void MarketOrder_FilledAtLastPrice()
         {
             SOLRATIXConnection conn = Connect("demo1234");
-            Owner owner = new Owner();
+            RecordingOrderOwner owner = new RecordingOrderOwner();
 
             Send(conn, owner, "TXF.202701", OrderPType.MarketPrice, 0, 2);
 
-            Assert.True(Pump(() => owner.Events.Any(e => e.StartsWith("filled"))), string.Join("; ", owner.Events));
+            Assert.True(TradingCenterTests.Pump(() => owner.Events.Any(e => e.StartsWith("filled"))), string.Join("; ", owner.Events));
             Assert.Equal(new[] { "submitted", "filled 2 36008" }, owner.Events);
         }
 
@@ -170,15 +145,15 @@ namespace Tests
         public void WorkingLimitOrder_Canceled()
         {
             SOLRATIXConnection conn = Connect("demo1234");
-            Owner owner = new Owner();
+            RecordingOrderOwner owner = new RecordingOrderOwner();
 
             BrokerOrder order = Send(conn, owner, "CL.202702", OrderPType.LimitPrice, 70.5, 1);
-            Assert.True(Pump(() => owner.Events.Contains("submitted")), string.Join("; ", owner.Events));
+            Assert.True(TradingCenterTests.Pump(() => owner.Events.Contains("submitted")), string.Join("; ", owner.Events));
             Assert.True(order.IsWorkingOrder);
 
             conn.CancelOrder(order);
 
-            Assert.True(Pump(() => owner.Events.Contains("canceled 1")), string.Join("; ", owner.Events));
+            Assert.True(TradingCenterTests.Pump(() => owner.Events.Contains("canceled 1")), string.Join("; ", owner.Events));
             Assert.False(order.IsWorkingOrder);
         }
 
@@ -186,10 +161,10 @@ namespace Tests
         public void Queries_OnConnect_GivePositionsAndTodaysOrders()
         {
             SOLRATIXConnection first = Connect("demo1234");
-            Owner owner = new Owner();
+            RecordingOrderOwner owner = new RecordingOrderOwner();
             Send(first, owner, "TXF.202701", OrderPType.MarketPrice, 0, 1);
             Send(first, owner, "TXF.202701", OrderPType.LimitPrice, 17000, 1);
-            Pump(() => owner.Events.Count(e => e == "submitted") == 2);
+            TradingCenterTests.Pump(() => owner.Events.Count(e => e == "submitted") == 2);
 
             SOLRATIXConnection second = Connect("demo1234");
 
