@@ -253,10 +253,6 @@ namespace Fenvivia
         {
             get { return Math.Max(0, OrigQuantity - FilledQuantity - CanceledQuantity); }
         }
-        public bool IsRejected
-        {
-            get { return rejected_; }
-        }
         public bool IsCancelPending
         {
             get { return cancelPending_; }
