@@ -200,6 +200,25 @@ namespace Tests
             Assert.Contains("成交 TXFA7 x1 $18004", sms[1]);
         }
 
+        /// <summary>
+        /// Registry key names are case-insensitive: a strategy stored as TrendA is found for a trader naming it so.
+        /// </summary>
+        [Fact]
+        public void StrategyStoredWithCapitalsSendsItsNotices()
+        {
+            using (Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(ImplFENBEREL.CommonRegKey + "\\Strategies\\TrendA"))
+            {
+                k.SetValue("IsSMSOrderSend", "True");
+                k.SetValue("SMSPhone", "0912345678");
+            }
+            Start(true);
+            TraderAdditionalParams par = Params();
+            par.StrategyName = "TrendA";
+            ((MTPA_ITradingPlugin3)plugin_).PlaceOrder(1, Txf, Account, par, Order(MTPA_OrdrCtgry._ordCatMarket, MTPA_OrdrActn._ordActnBuy, 0, 0));
+
+            Assert.Contains("\tSMS\t0912345678\t[1:", File.ReadAllText(outbox_));
+        }
+
         [Fact]
         public void WorkingLimitOrderIsCanceled()
         {

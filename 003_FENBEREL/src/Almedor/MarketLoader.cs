@@ -67,7 +67,7 @@ namespace Almedor.PELRATOR.TW
             MarketSupport = marketSupport;
         }
 
-        // CONTRACT: the loaded market that holds this broker symbol (TwFut for domestic futures/options, FrFut* for foreign futures, TwStk for stocks), or null.
+        // The loaded market that holds this broker symbol (TwFut for domestic futures/options, FrFut* for foreign futures, TwStk for stocks), or null.
         public static SymbolMarket GetSymbolMarket(BrokerSymbol bsymb)
         {
             if (bsymb == null || string.IsNullOrEmpty(bsymb.SymbolID))

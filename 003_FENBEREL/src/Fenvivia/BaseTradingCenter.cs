@@ -17,7 +17,7 @@ namespace Fenvivia
 
         private static int apOrderID_;
         private readonly SortedList<int, APTrader> traders_ = new SortedList<int, APTrader>();
-        private readonly Dictionary<string, TraderStrategy> strategies_ = new Dictionary<string, TraderStrategy>();
+        private readonly Dictionary<string, TraderStrategy> strategies_ = new Dictionary<string, TraderStrategy>(StringComparer.OrdinalIgnoreCase);
         private readonly string logPreFileName_;
         private readonly object logLock_ = new object();
         private readonly Control invokerControl_ = new Control();

@@ -11,7 +11,7 @@ namespace Fenvivia
     {
         private readonly List<BrokerOrderCreater> creaters_ = new List<BrokerOrderCreater>();
 
-        // CONTRACT: the creater of accRec.OrderCreaters (made by CreateAccCreaters) whose market holds bsymb, or null.
+        // The creater of accRec.OrderCreaters (made by CreateAccCreaters) whose market holds bsymb, or null.
         public static BrokerOrderCreater GetCreater(AccRec accRec, BrokerSymbol bsymb)
         {
             List<BrokerOrderCreater> creaters = (accRec == null) ? null : accRec.OrderCreaters as List<BrokerOrderCreater>;
