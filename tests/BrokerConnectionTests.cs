@@ -112,6 +112,34 @@ namespace Tests
             Assert.Equal(new[] { "submitted", "filled 1 100", "filled 2 203", "rejected 尚未登入" }, owner_.Events);
         }
 
+        private readonly List<string> rows_ = new List<string>();
+
+        private void OnRow(object values, AccRec accRec)
+        {
+            rows_.Add(accRec.AccKey + " " + ((IDictionary<string, string>)values)["OSEQ_NO"]);
+        }
+
+        /// <summary>
+        /// An order query result as SOLRATIXConnection splits it into rows: a repeated key starts the next row,
+        /// and the last row counts with or without a separator after it.
+        /// </summary>
+        [Fact]
+        public void QueryResultRowsReachTheHandler()
+        {
+            new AccRecs().SetPersistentString("F002000,7777777,,2", null);
+            System.Type connType = typeof(AccRec).Assembly.GetType("FENBEREL.YF.SOLRATIXConnection", true);
+            System.Type valuesType = connType.GetNestedType("TTagValue", System.Reflection.BindingFlags.NonPublic);
+            System.Delegate handler = System.Delegate.CreateDelegate(connType.GetNestedType("TRptParsedHandler", System.Reflection.BindingFlags.NonPublic), this, GetType().GetMethod("OnRow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic));
+            System.Reflection.MethodInfo parse = valuesType.GetMethod("Parse", new[] { handler.GetType(), typeof(int), typeof(string) });
+            const string rows = "BHNO=F002000|ACNO=7777777|SUBA=|OSEQ_NO=000001|BHNO=F002000|ACNO=7777777|SUBA=|OSEQ_NO=000002";
+
+            parse.Invoke(System.Activator.CreateInstance(valuesType, true), new object[] { handler, 2, rows });
+            parse.Invoke(System.Activator.CreateInstance(valuesType, true), new object[] { handler, 2, rows + "|" });
+
+            Assert.Equal(new[] { "000001", "000002", "000001", "000002" }, rows_.ConvertAll(r => r.Substring(r.Length - 6)));
+            Assert.All(rows_, r => Assert.StartsWith("F002000-7777777- ", r));
+        }
+
         [Fact]
         public void CreatersRefuseStockDomesticStopAndForeignSpread()
         {

@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ATPluginInterface;
 using Fenvivia;
 using FENBEREL.YF;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
@@ -135,6 +137,7 @@ namespace Tests
     {
         private class Plugin : MTPA_ITradingPlugin
         {
+            public int Disconnects;
             public bool IsConnected { get { return false; } }
             public void Initialize(MTPA_HOST_ITradingPluginEvents host) { }
             public void Uninitialize() { }
@@ -143,7 +146,12 @@ namespace Tests
             public int PlaceOrder(int traderID, string brokerSymbolName, object additionalParams, MTPA_SOrder order) { return 0; }
             public void CancelOrder(int traderID, int orderID) { }
             public void Connect(object connectionParams) { }
-            public void Disconnect() { }
+            public void Disconnect()
+            {
+                // The first call fails as a plug-in called from a thread it does not accept.
+                if (Disconnects++ == 0)
+                    throw new System.Runtime.InteropServices.COMException("wrong thread");
+            }
         }
 
         private class Host : MTPA_HOST_ITradingPlugin
@@ -197,6 +205,14 @@ namespace Tests
             Assert.False(ok);
             Assert.Same(old, host.TraderAdditionalParams);
             Assert.Equal("1234567", old.AcNo);
+        }
+
+        [Fact]
+        public void PropertyWindowPluginDisconnectsOnItsThreadWhenTheDirectCallFails()
+        {
+            Plugin plugin = new Plugin();
+            new FENBEREL.PluginControl(plugin).Disconnect();
+            Assert.Equal(2, plugin.Disconnects);
         }
 
         [Fact]
@@ -261,6 +277,84 @@ namespace Tests
             }
             Assert.False(ok);
             Assert.Equal(string.Empty, name);
+        }
+
+        /// <summary>
+        /// Enter in the password box logs in as the login label does: refused, the dialog stays open with cleared
+        /// boxes for another try, and the saved name is updated (cleared, as the login failed).
+        /// </summary>
+        [Fact]
+        public void LoginRefusedOnEnterLeavesTheDialogOpenAndUpdatesTheSavedName()
+        {
+            FENBEREL.YF.Properties.Settings.Default.LoginUserName = "OLD";
+            FENBEREL.YF.Properties.Settings.Default.CheckSaveState = true;
+            int visits = 0;
+            string nameOnRetry = null;
+            bool ok;
+            string name, pw;
+            try
+            {
+                using (DialogAnswerer answerer = new DialogAnswerer(f =>
+                {
+                    if (!(f is BrokerLoginDlg))
+                        return true;
+                    if (++visits == 1)
+                    {
+                        DialogAnswerer.Find(f, "txtUsername").Text = "A123456789";
+                        Control password = DialogAnswerer.Find(f, "txtPassword");
+                        password.Text = "demo1234";
+                        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(password, new object[] { new KeyEventArgs(Keys.Return) });
+                        return false;
+                    }
+                    nameOnRetry = DialogAnswerer.Find(f, "txtUsername").Text;
+                    DialogAnswerer.Click(DialogAnswerer.Find(f, "labelExit"));
+                    return true;
+                }))
+                {
+                    ok = new BelnoNo.YF.BelnoNo().ShowLoginDialog(out name, out pw);
+                    Assert.True(answerer.SawMessage("登入失敗"), string.Join("\n", answerer.Messages));
+                }
+                Assert.False(ok);
+                Assert.Equal(2, visits);
+                Assert.Equal(string.Empty, nameOnRetry);
+                Assert.Equal(string.Empty, FENBEREL.YF.Properties.Settings.Default.LoginUserName);
+                Assert.False(FENBEREL.YF.Properties.Settings.Default.CheckSaveState);
+            }
+            finally
+            {
+                FENBEREL.YF.Properties.Settings.Default.Reset();
+            }
+        }
+
+        /// <summary>
+        /// A component entry of name and version alone is still compared with the installed file.
+        /// </summary>
+        [Fact]
+        public void ComponentEntryOfNameAndVersionIsChecked()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(root);
+            File.Copy(typeof(ComponentInfo).Assembly.Location, root + "Obbera MultiCharts.exe");
+            using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TS Support\Obbera MultiCharts"))
+            {
+                k.SetValue("RootDirectory", root);
+            }
+            try
+            {
+                ComponentInfos infos = new ComponentInfos();
+                infos.setComponetInfo("MC,99.0.0.0");
+                Assert.StartsWith("主程式,", infos.CallArgs);
+                Assert.Contains(",99.0.0.0,3,", infos.CallArgs);
+                Assert.True(infos.IsShowDialog);
+            }
+            finally
+            {
+                using (RegistryKey k = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TS Support\Obbera MultiCharts"))
+                {
+                    k.DeleteValue("RootDirectory", false);
+                }
+                Directory.Delete(root, true);
+            }
         }
     }
 }

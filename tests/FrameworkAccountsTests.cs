@@ -96,6 +96,13 @@ namespace Tests
         }
 
         [Fact]
+        public void WashSymbol_ForeignCodeHasItsMonthLetterOrNone()
+        {
+            Assert.Equal("CLG27", FENBEREL.FENBERELTools.ParseWashSymbol("CL.202702", "NYMEX"));
+            Assert.Equal("CL", FENBEREL.FENBERELTools.ParseWashSymbol("CL", "NYMEX"));
+        }
+
+        [Fact]
         public void PersistedOrderString_ReadsBackFieldByField()
         {
             string[] fields = { "SOLRATIXRf", "F001,1234567,,2", "", null, "a;b\\c", "\\0", "8" };

@@ -321,6 +321,73 @@ namespace Tests
         }
 
         /// <summary>
+        /// A held stop the wash machine places again on its own thread, refused (no connection): the host hears
+        /// of the refusal under its order ID.
+        /// </summary>
+        [Fact]
+        public void RefusedWashOrderOnTheMachinesThreadIsReported()
+        {
+            Start(false);
+            new AccRecs().SetPersistentString("F002000,7654321,01,2", null);
+            int id = Place(1, MTPA_OrdrCtgry._ordCatStopLimit, MTPA_OrdrActn._ordActnBuy, 0, 18010);
+            WashMachine wm = (WashMachine)typeof(FENBEREL.BaseImplFENBEREL).GetField("WM", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(plugin_);
+            Assert.True(Pump(() => wm.WashOrderList.ContainsKey(id)), host_.ToString());
+
+            wm.setCorrentPrice(Txf, 18012, DateTime.Now);
+
+            Assert.True(host_.Has(string.Format("order {0} Error_ 0 0 帳號{1}尚未連線", id, Account)), host_.ToString());
+        }
+
+        /// <summary>
+        /// A triggered order that ends rejected leaves the wash machine.
+        /// </summary>
+        [Fact]
+        public void RejectedWashOrderIsRemoved()
+        {
+            WashMachine wm = new WashMachine(new BrokerConnectionsTradingCenter(@"Software\FW3Tests", null, "T", null, "T", false));
+            wm.AddOrders(new WashOrder(1, 1, 5, 5, new SNewOrder { PType_ = OrderPType.Stop, Price_ = 18010, Quantity_ = 1 }, Txf, Account));
+            wm.ChkAddCancelList();
+            wm.WashOrderList[5].StateChange(WashOrderStatus.CancelSending);
+
+            wm.setDisableOrderState(5, WashOrderStatus.Rejected);
+            wm.ChkAddCancelList();
+
+            Assert.Empty(wm.WashOrderList);
+        }
+
+        /// <summary>
+        /// The host trader's lookup finds the entry it made for the same account, strategy and symbol before any
+        /// order is saved to it.
+        /// </summary>
+        [Fact]
+        public void TraderLookupFindsItsEntryBeforeAnyOrder()
+        {
+            FENBEREL.MCTrader mc = new FENBEREL.MCTrader(-2);
+            int first = mc.tryGetAPTraderID(-2, Account, "S1", "TXFA7");
+            Assert.Equal(first, mc.tryGetAPTraderID(-2, Account, "S1", "TXFA7"));
+            Assert.Single(mc.APTraderInfos);
+        }
+
+        /// <summary>
+        /// Positions of two symbol keys mapped to one broker name stay listed under it.
+        /// </summary>
+        [Fact]
+        public void PositionsMappedToABrokerNameInUseJoinIt()
+        {
+            FENBEREL.OutsideOrdPosInfo positions = new FENBEREL.OutsideOrdPosInfo();
+            AccRec acc = new AccRec("F002000", "7654321", "01", AccMarket.TwFut);
+            positions.AddPosition(acc, "TXF.202701", 1);
+            positions.SetBrokerSymbolName("TXF.202701", "A");
+            positions.AddPosition(acc, "TXF.202702", 2);
+            positions.SetBrokerSymbolName("TXF.202702", Txf);
+
+            positions.SetBrokerSymbolName("TXF.202701", Txf);
+
+            Assert.Equal(new[] { 2, 1 }, positions.GetPositionByBrokerSymbolName(Txf).Select(p => p.Position));
+            Assert.Null(positions.GetPositionByBrokerSymbolName("A"));
+        }
+
+        /// <summary>
         /// The trading center alone: host symbol names to broker symbols, the account from the parameters, and
         /// which orders it holds for the wash machine.
         /// </summary>

@@ -25,7 +25,7 @@ namespace FENBEREL.YF
                 if (rowCount <= 0)
                     return;
 
-                string[] strs = results.Split('|');
+                string[] strs = results.Split(new char[] { '|' }, System.StringSplitOptions.RemoveEmptyEntries);
                 int index = 0;
 
                 // Stops when a record comes back empty at the end of input, or at a piece without

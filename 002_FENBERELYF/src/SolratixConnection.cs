@@ -95,6 +95,7 @@ namespace FENBEREL.YF
                 this.AxSOLRATIXOrd_.ocx.SetLog(0, "");
                 this.AxSOLRATIXOrd_.Dispose();
                 this.AxSOLRATIXOrd_ = null;
+                this.invkerControl.Dispose();
             }
             base.Dispose();
         }

@@ -327,6 +327,7 @@ namespace FENBEREL
             if (!washTread.IsAlive)
             {
                 RTLog("washTread Stop");
+                washTread = new Thread(DataFeed_ThreadProcess);
                 washTread.Start();
                 RTLog("washTread reStart");
             }
@@ -339,8 +340,8 @@ namespace FENBEREL
             {
                 case GuideState.ConnectFail:
                     Thread wThread = new Thread(
-                    () => { foreach (var symbol in m_rt_symbols)
-                                lock (SubscribeWaitList) { if (!SubscribeWaitList.Contains(symbol.Value)) { SubscribeWaitList.Add(symbol.Value); } }
+                    () => { lock (SubscribeWaitList) lock (m_rt_symbols) foreach (var symbol in m_rt_symbols)
+                                { if (!SubscribeWaitList.Contains(symbol.Value)) { SubscribeWaitList.Add(symbol.Value); } }
                     });
                     wThread.Start();
                     return;
@@ -832,7 +833,7 @@ namespace FENBEREL
                         if (DateTime.Now.Hour < 7 || DateTime.Now.Hour > 17)
                             return;
                     }
-                    if (quot.Commodity.Substring(0, 3) != "I5F")
+                    else if (quot.Commodity.Substring(0, 3) != "I5F")
                     {
                         if (DateTime.Now.Hour < 7 || DateTime.Now.Hour > 14)
                             return;
@@ -868,12 +869,14 @@ namespace FENBEREL
                             ArkSubScribeProxyItems.Remove(mcName);
                             item.SP.Change -= new SubscribeProxy.ChangeEvent(ChangeEvent);
                             item.Dispose();
-                            System.Threading.Timer resubscribeTimer = new System.Threading.Timer(o =>
+                            System.Threading.Timer resubscribeTimer = null;
+                            resubscribeTimer = new System.Threading.Timer(o =>
                             {
                                 foreach (string s in mcSymbols)
                                 {
                                     SubscribeData(s);
                                 }
+                                resubscribeTimer.Dispose();
                             });
                             resubscribeTimer.Change(1000, 0);
                         }
@@ -2125,7 +2128,7 @@ namespace FENBEREL
                 } 
                 this.CancelOrder(trader, aporderId);
 
-                if (aporder.APOrderType == APOrderType.WashOut)
+                if (aporder != null && aporder.APOrderType == APOrderType.WashOut)
                 {
                     InvokerControl.BeginInvoke(
                         (MethodInvoker)delegate()
@@ -2661,11 +2664,11 @@ namespace FENBEREL
                 {
                     if (Math.Sign(orderQty) != Math.Sign(pos2.Position))
                     {
-                        if (Math.Abs(orderQty / pos2.Position) == 1)
+                        if (Math.Abs((double)orderQty / pos2.Position) == 1)
                         {
                             return 1; //平倉
                         }
-                        else if (Math.Abs(orderQty / pos2.Position) == 2)
+                        else if (Math.Abs((double)orderQty / pos2.Position) == 2)
                         {
                             return 2; //反轉
                         }
@@ -2953,7 +2956,8 @@ namespace FENBEREL
             }
             if (base.TryGetTrader(apTraderID, out trader))
             {
-                trader.TryGetAPOrder(aporderId, out aporder);
+                if (!trader.TryGetAPOrder(aporderId, out aporder))
+                    return;
 
                 neworder = aporder.OrigOrder;
                 prevType = aporder.OrigPType;

@@ -182,16 +182,15 @@ using Fenvivia;
 
 
 				// More than six fields means a different field layout is read: name at index 4,
-				// expiry at 6 and point value at 8. With exactly seven or eight fields, tempStr[8]
-				// throws; the catch only logs it, so the method still returns true with no expiry
-				// parsed.
+				// expiry at 6 and point value at 8. With exactly seven or eight fields the point
+				// value is missing and the caller's existing value is kept.
 				if (tempStr.Length > 6)
 				{
                     try
                     {
                         MCSymbolInfo2.SymbolName = tempStr[4];
                         // A failed parse leaves BigPointValue at zero, and the result is ignored.
-                        double.TryParse(tempStr[8], out MCSymbolInfo2.BigPointValue);
+                        if (tempStr.Length > 8) { double.TryParse(tempStr[8], out MCSymbolInfo2.BigPointValue); }
 
                         if (DateTime.TryParse(tempStr[6], out MCSymbolInfo2.SymbolExpiry) == false)
                         {
@@ -243,9 +242,9 @@ using Fenvivia;
                 int month = bs.DeliveryYYYYMM1 % 100;
 
                 // For a delivery month of 202403, year is 24 and month is 3, giving SymbolID + "H"
-                // + "24". A month outside 1..12 makes Enum.GetName return null and the ToString
-                // call throws.
-                return string.Format("{0}{1}{2:D2}", bs.SymbolID, Enum.GetName(typeof(RFSymbolMonth), month).ToString(), year);
+                // + "24". A month outside 1..12 has no letter, so the bare id comes back, as in
+                // GetTwFutSymbolID.
+                return (month < 1 || month > 12) ? bs.SymbolID : string.Format("{0}{1}{2:D2}", bs.SymbolID, Enum.GetName(typeof(RFSymbolMonth), month).ToString(), year);
 
 
             }

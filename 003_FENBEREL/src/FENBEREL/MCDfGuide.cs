@@ -60,9 +60,9 @@ namespace FENBEREL
         {
             GuideState_ = state;
             // Events are delivered asynchronously, so GuideState may already have changed by the
-            // time a handler runs. With no subscriber, BeginInvoke gets a null delegate and
-            // throws.
-            mInvoker_.BeginInvoke(guideMessageHandler_, new object[] { state, msg });
+            // time a handler runs. With no subscriber, only the state is kept.
+            if (guideMessageHandler_ != null)
+                mInvoker_.BeginInvoke(guideMessageHandler_, new object[] { state, msg });
         }
 
         protected override void onConnectionState(SvcGuide.ConnectSession session, MdcCSApi.ConnectionState state, string description)
@@ -95,13 +95,15 @@ namespace FENBEREL
 
         protected override void onQuotationChange(Mdcs_Quotation Quotation, QuotationState State)
         {
-            // Throws when no handler is subscribed, same as stateMessage.
-            mInvoker_.BeginInvoke(onChangeHandler_, Quotation);
+            // Dropped when no handler is subscribed, same as stateMessage.
+            if (onChangeHandler_ != null)
+                mInvoker_.BeginInvoke(onChangeHandler_, Quotation);
         }
 
         public void ChangeEvent(object sender, Mdcs_Quotation Quotation, QuotationState State)
         {
-            mInvoker_.BeginInvoke(onChangeHandler_, Quotation);
+            if (onChangeHandler_ != null)
+                mInvoker_.BeginInvoke(onChangeHandler_, Quotation);
         }
 
         protected override void onBeginPipeConnect(string PipeName)

@@ -112,7 +112,7 @@ namespace FENBEREL
             {
                 this.APTraderInfos.Remove(aans);
             }
-            this.APTraderInfos.Add(aans, new ApTraderInfo(account, MCTraderID_, aans, strategyName));
+            this.APTraderInfos.Add(aans, new ApTraderInfo(account, MCTraderID_, aans, strategyName) { ApSymboID = symboID });
             return aans;
         }
 

@@ -83,10 +83,10 @@ namespace FENBEREL
                     {
                         item.BrokerSymbolName = brokerSymbolName;
                     }
-                    // Removing before adding avoids a duplicate-key error when the old and new
-                    // names are equal.
+                    // Removing before merging keeps each position once when the old and new names
+                    // are equal; a bucket the new name already has takes these positions too.
                     this.PositionsMapByBrokerSymbol.Remove(oldBrokerSymbolName);
-                    this.PositionsMapByBrokerSymbol.Add(brokerSymbolName,list);
+                    this.FetchPositionList(ref this.PositionsMapByBrokerSymbol, brokerSymbolName).AddRange(list);
                     
                 }
             }

@@ -104,7 +104,7 @@ namespace FENBEREL
             catch
             {
                 // Reuses the one-argument delegate shape; null fills the unused parameter.
-                this.Invoke(new FnSyncConnect(this.SyncDisconnect), null);
+                this.Invoke(new FnSyncConnect(this.SyncDisconnect), new object[] { null });
             }
         }
         //=================================================================

@@ -472,16 +472,16 @@ namespace Fenvivia
             }
             else
             {
-                // With checkUpdata set, the boxes are cleared and refocused and DialogResult
-                // becomes Cancel. Otherwise the form is closed directly. In both cases Result
-                // stays false.
+                // With checkUpdata set, the boxes are cleared and refocused and the form stays
+                // open for another try. Otherwise the form is closed directly. In both cases
+                // Result stays false.
                 if (bl.checkUpdata)
                 {
                     txtUsername.Text = string.Empty;
                     txtPassword.Text = string.Empty;
                     txtUsername.Focus();
                     txtUsername.BringToFront();
-                    this.DialogResult = DialogResult.Cancel;
+                    this.DialogResult = DialogResult.None;
                 }
                 else
                 {
@@ -574,6 +574,7 @@ namespace Fenvivia
             if (keyCode == Keys.Return)
             {
                 CheckLogin();
+                SaveUserName(Result || (!bl.checkUpdata && chkSaveName.Checked));
             }
         }
 
@@ -663,6 +664,7 @@ namespace Fenvivia
             if (e.KeyChar == '\r')
             {
                 CheckLogin();
+                SaveUserName(Result || (!bl.checkUpdata && chkSaveName.Checked));
             }
         }
         /// <summary>
@@ -680,12 +682,9 @@ namespace Fenvivia
                 // registry.
                 labOrderVer.Text = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).FileVersion.ToString();
 
-                // OpenSubKey returns null for a missing key, so a missing key or value makes a
-                // chained call throw, and the catch blanks all three labels.
-                string RootDirectory = Registry.CurrentUser.OpenSubKey(@"SOFTWARE")
-                                                           .OpenSubKey(@"TS Support")
-                                                           .OpenSubKey(@"Obbera MultiCharts")
-                                                           .GetValue("RootDirectory").ToString();
+                // GetValue returns null for a missing key or value, so the ToString call throws,
+                // and the catch blanks all three labels.
+                string RootDirectory = Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\TS Support\Obbera MultiCharts", "RootDirectory", null).ToString();
 
                 // RootDirectory is joined without a separator, so it must end with a backslash for
                 // these paths to resolve.

@@ -68,9 +68,8 @@ namespace Fenvivia
 
     public class ComponentInfo
     {
-        private string MCPath = Microsoft.Win32.Registry.CurrentUser.//寫在ComponentInfo是因為這樣每次新增Comp，就不用去改激發new ComponetInfos_的地方了。(Broker不是卡在激發new ComponetInfos_這裡嗎)
-                  OpenSubKey(@"SOFTWARE").OpenSubKey(@"TS Support")
-                 .OpenSubKey("Obbera MultiCharts").GetValue("RootDirectory").ToString();
+        private string MCPath = Microsoft.Win32.Registry.//寫在ComponentInfo是因為這樣每次新增Comp，就不用去改激發new ComponetInfos_的地方了。(Broker不是卡在激發new ComponetInfos_這裡嗎)
+                  GetValue(@"HKEY_CURRENT_USER\SOFTWARE\TS Support\Obbera MultiCharts", "RootDirectory", null).ToString();
        public string strComponentName = "";
         enuComponentName componetName;
         private string _localVer, _serverVer;
@@ -122,7 +121,8 @@ namespace Fenvivia
                 if (TempRespInfo.Length >= 2)//原本版本的回傳形式
                 {
                     _serverVer = TempRespInfo[1].Trim();
-                    int.TryParse(TempRespInfo[2].Trim(), out Updatastate_);
+                    if (TempRespInfo.Length >= 3)
+                        int.TryParse(TempRespInfo[2].Trim(), out Updatastate_);
                 }
                 else //新版回傳形式
                 {

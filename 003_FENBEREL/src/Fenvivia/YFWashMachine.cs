@@ -251,11 +251,11 @@ namespace Fenvivia
                     if (WashOrderList.TryGetValue(finishedMCOrderID, out tOrder))
                     {
                         // Orders that have already been triggered stay in the list so their cancel
-                        // and resubmit can still be tracked.
-                        if (tOrder.washOrderState == WashOrderStatus.None || tOrder.washOrderState == WashOrderStatus.FullFilled || tOrder.washOrderState == WashOrderStatus.Canceled)
+                        // and resubmit can still be tracked, until they end filled, cancelled or rejected.
+                        if (tOrder.washOrderState == WashOrderStatus.None || tOrder.washOrderState == WashOrderStatus.FullFilled || tOrder.washOrderState == WashOrderStatus.Canceled || tOrder.washOrderState == WashOrderStatus.Rejected)
                         {
 
-                            lock (waitChangOrders)
+                            lock (WashOrderList)
                             {
                                 WashOrderList.Remove(finishedMCOrderID);
                             }
@@ -394,6 +394,7 @@ namespace Fenvivia
                 if (!TradingCenter.ChkForWM(w.MCOrderID))
                 {
                     TradingCenter.WriteLogMsg(MessageLevel.Message, String.Format("[{0}:{1}][MCOrderID:{2}] 委託狀態異常，洗價不送單，從洗價機移除", w.APTrderID, w.APOrderID, w.MCOrderID));
+                    w.StateChange(WashOrderStatus.Rejected);
                     RemoveOrder(w.MCOrderID);
                     return;
                 }
@@ -499,9 +500,16 @@ namespace Fenvivia
                             APOrder order;
                             string rejectMessage;
                             int APOrderID = TradingCenter.PlaceOrder(tTrader, ref w.SOrder, out order, out rejectMessage);
-                            (this.TradingCenter as FENBEREL.BaseImplFENBEREL).changAPOrderID(w.MCOrderID, APOrderID, oldAPOrderID, false);
+                            if (string.IsNullOrEmpty(rejectMessage))
+                            {
+                                (this.TradingCenter as FENBEREL.BaseImplFENBEREL).changAPOrderID(w.MCOrderID, APOrderID, oldAPOrderID, false);
 
-                            w.APOrderID = APOrderID;
+                                w.APOrderID = APOrderID;
+                            }
+                            else //送單被Reject時回報OrderUpdate
+                            {
+                                (this.TradingCenter as FENBEREL.BaseImplFENBEREL).OnOrderState(tTrader, w.BrokerSymbolName, w.Acccount, oldAPOrderID, ATPluginInterface.MTPA_OrdrsStatus.Error_, 0, 0, 0, "", rejectMessage);
+                            }
 
                             TradingCenter.WriteLogMsg(MessageLevel.Message, String.Format("[{0}:{1}][{2}] OldAPOrderID=[{2}]", w.APTrderID, APOrderID, oldAPOrderID));
                         }

@@ -29,12 +29,11 @@ namespace FENBEREL.YF
             {
                 try
                 {
-                    return Registry.CurrentUser.OpenSubKey(@"SOFTWARE").OpenSubKey(@"TS Support")
-                    .OpenSubKey("Obbera MultiCharts").GetValue("RootDirectory").ToString();
+                    return Registry.GetValue(@"HKEY_CURRENT_USER\SOFTWARE\TS Support\Obbera MultiCharts", "RootDirectory", null).ToString();
                 }
                 catch
                 {
-                    return @"C:\Obbera\Obbera MultiCharts\Log\";
+                    return @"C:\Obbera\Obbera MultiCharts\";
                 }
             }
         }

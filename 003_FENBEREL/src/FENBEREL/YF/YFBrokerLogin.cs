@@ -188,7 +188,7 @@ namespace FENBEREL.YF
             {
                 try
                 {
-                    Process[] proc = Process.GetProcessesByName("YFComponent.exe");
+                    Process[] proc = Process.GetProcessesByName("YFComponent");
                     if (proc.Length <= 0)
                     {
                         string strExePath = Application.StartupPath;
