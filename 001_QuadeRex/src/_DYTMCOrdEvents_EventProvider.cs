@@ -21,7 +21,7 @@ namespace QuadeRex {
             // The container is the COM object passed to the constructor. The lookup happens lazily
             // on the first subscription rather than in the constructor.
             m_ConnectionPointContainer.FindConnectionPoint(ref IID_DYTMCOrdEvents, out pNewConnectionPoint);
-            m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint) pNewConnectionPoint; ;
+            m_ConnectionPoint = pNewConnectionPoint;
             // A fresh list is created whenever the connection point is created again, so the list
             // and the connection point are always null together or set together.
             m_aEventSinkHelpers = new System.Collections.ArrayList();
