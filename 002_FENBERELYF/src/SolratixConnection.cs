@@ -142,9 +142,9 @@ namespace FENBEREL.YF
 
             if ((accRec.AccMarket & queryMarket) == queryMarket)
             {
-                // The pending count rises only when the call returns 100; any other return leaves
-                // it unchanged.
-                if (100 == this.AxSOLRATIXOrd_.ocx.UserDefinsFunc(string.Format("Func=FA009|Bhno={0}|Acno={1}|Suba={2}|Kind=A|FC=N", accRec.BrokerNo, accRec.AccNo, accRec.SubNo), "查庫存:" + accRec.ToString()))
+                // The pending count rises only when the call returns lsQuerySending; any other
+                // return leaves it unchanged.
+                if ((int)ELinkStatus.lsQuerySending == this.AxSOLRATIXOrd_.ocx.UserDefinsFunc(string.Format("Func=FA009|Bhno={0}|Acno={1}|Suba={2}|Kind=A|FC=N", accRec.BrokerNo, accRec.AccNo, accRec.SubNo), "查庫存:" + accRec.ToString()))
                 {
                     AdjQueryingRequestsCount(1);
                 }
@@ -154,7 +154,7 @@ namespace FENBEREL.YF
 
             if ((accRec.AccMarket & queryMarket) == queryMarket)
             {
-                if (100 == this.AxSOLRATIXOrd_.ocx.UserDefinsFunc(string.Format("Func=RA004|Bhno={0}|Acno={1}|Suba={2}", accRec.BrokerNo, accRec.AccNo, accRec.SubNo), "查外期庫存:" + accRec.ToString()))
+                if ((int)ELinkStatus.lsQuerySending == this.AxSOLRATIXOrd_.ocx.UserDefinsFunc(string.Format("Func=RA004|Bhno={0}|Acno={1}|Suba={2}", accRec.BrokerNo, accRec.AccNo, accRec.SubNo), "查外期庫存:" + accRec.ToString()))
                 {
                     AdjQueryingRequestsCount(1);
                 }
@@ -172,7 +172,7 @@ namespace FENBEREL.YF
 
             if ((accRec.AccMarket & queryMarket) == queryMarket)
             {
-                if (100 == this.AxSOLRATIXOrd_.ocx.ReportQuery("F", accRec.BrokerNo, accRec.AccNo, accRec.SubNo, "0", "*", "1"))
+                if ((int)ELinkStatus.lsQuerySending == this.AxSOLRATIXOrd_.ocx.ReportQuery("F", accRec.BrokerNo, accRec.AccNo, accRec.SubNo, "0", "*", "1"))
                 {
                     AdjQueryingRequestsCount(1);
                 }
@@ -182,7 +182,7 @@ namespace FENBEREL.YF
 
             if ((accRec.AccMarket & queryMarket) == queryMarket)
             {
-                if (100 == this.AxSOLRATIXOrd_.ocx.RfReportQuery(accRec.BrokerNo, accRec.AccNo, accRec.SubNo, "0", "1", "*"))
+                if ((int)ELinkStatus.lsQuerySending == this.AxSOLRATIXOrd_.ocx.RfReportQuery(accRec.BrokerNo, accRec.AccNo, accRec.SubNo, "0", "1", "*"))
                 {
                     AdjQueryingRequestsCount(1);
                 }
