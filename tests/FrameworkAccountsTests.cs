@@ -53,7 +53,7 @@ namespace Tests
             object conn = FormatterServices.GetUninitializedObject(connType);
             System.Windows.Forms.Control invoker = new System.Windows.Forms.Control();
             invoker.CreateControl();
-            connType.GetField("invkerControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(conn, invoker);
+            connType.GetField("invokerControl", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(conn, invoker);
             try
             {
                 ((QuadeRex._DYTMCOrdEvents)conn).OnLogonS(2, "L01,900001,,2;L01,900002,,1", "", "");
@@ -123,7 +123,7 @@ namespace Tests
         public void GetRFPrice_ConvertsFractionalPrice(int den, double jump, double price, string expected)
         {
             Type connType = typeof(AccRec).Assembly.GetType("FENBEREL.YF.SOLRATIXConnection", true);
-            Type denType = connType.GetNestedType("RfPiceDen");
+            Type denType = connType.GetNestedType("RfPriceDen");
             object conn = FormatterServices.GetUninitializedObject(connType);
             object row = Activator.CreateInstance(denType);
             denType.GetField("SymbolID").SetValue(row, "ZB");

@@ -73,14 +73,14 @@ namespace FENBEREL.YF
 
             catch (Exception Ex)
             {
-                WriteLogMsg(Fenvivia.MessageLevel.CONNECT, "API Log路徑Exception：" + Ex.Message.ToString());
+                WriteLogMsg(Fenvivia.MessageLevel.CONNECT, "API Log路徑Exception：" + Ex.Message);
             }
 
             this.AxSOLRATIXOrd_.ocx.SetWaitOrdResult(0);
             this.AxSOLRATIXOrd_.ocx.SetSource("A", "YOUR_SOURCE_ID");
             // Forces the handle to exist now, on the constructing thread, so BeginInvoke in
             // OnLogonS can queue control events onto that thread.
-            invkerControl.CreateControl();
+            invokerControl.CreateControl();
             LoadRfProductDenAndJump();
         }
 
@@ -95,7 +95,7 @@ namespace FENBEREL.YF
                 this.AxSOLRATIXOrd_.ocx.SetLog(0, "");
                 this.AxSOLRATIXOrd_.Dispose();
                 this.AxSOLRATIXOrd_ = null;
-                this.invkerControl.Dispose();
+                this.invokerControl.Dispose();
             }
             base.Dispose();
         }
@@ -287,7 +287,7 @@ namespace FENBEREL.YF
         {
             // Control events are queued onto the invoke control's thread, so account setup and
             // state changes run there and not on the calling thread.
-            invkerControl.BeginInvoke((MethodInvoker)delegate
+            invokerControl.BeginInvoke((MethodInvoker)delegate
             {
                 try
                 {
@@ -787,7 +787,7 @@ namespace FENBEREL.YF
         /// <summary>
         /// Its handle is created in the constructor; control events are queued onto its thread.
         /// </summary>
-        private readonly Control invkerControl = new Control();
+        private readonly Control invokerControl = new Control();
         /// <summary>
         /// Price table file in the application's startup folder.
         /// </summary>
@@ -796,14 +796,14 @@ namespace FENBEREL.YF
         /// One row of the price table. length counts the digits of Denominator plus Jump with the
         /// decimal point removed, so 32 and 0.5 give 32.5 and a length of 3.
         /// </summary>
-        public class RfPiceDen
+        public class RfPriceDen
         {
             public string SymbolID;
             public int Denominator;
             public double Jump;
             public int length { get { return (Denominator + Jump).ToString().Replace(".", string.Empty).Length; } }
         }
-        readonly SortedList<string, RfPiceDen> RfProdList = new SortedList<string, RfPiceDen>();
+        readonly SortedList<string, RfPriceDen> RfProdList = new SortedList<string, RfPriceDen>();
         /// <summary>
         /// Reads each child of the root element as one product from its SymbolID, Denominator and
         /// Jump elements. TryParse overwrites the starting values, so unparsable text gives 0, as
@@ -820,7 +820,7 @@ namespace FENBEREL.YF
                 System.Xml.XmlNodeList nodeList = doc.DocumentElement.ChildNodes;
                 foreach (System.Xml.XmlNode node in nodeList)
                 {
-                    RfPiceDen tar = new RfPiceDen();
+                    RfPriceDen tar = new RfPriceDen();
                     foreach (System.Xml.XmlNode node0 in node.ChildNodes)
                     {
                         if (node0.Name == "SymbolID")
@@ -868,9 +868,8 @@ namespace FENBEREL.YF
         /// </summary>
         public void GetRFPrice(string symbID, string strPrice, double dPrice, out string Price)
         {
-            RfPiceDen tar = null;
-            bool has = RfProdList.TryGetValue(symbID, out tar);
-            if (has)
+            RfPriceDen tar = null;
+            if (RfProdList.TryGetValue(symbID, out tar))
             {
                 string price123 = "0";
                 string decimal1 = "0";
