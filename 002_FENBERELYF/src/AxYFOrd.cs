@@ -32,7 +32,7 @@ namespace FENBEREL.YF
             {
                 // No ActiveX on this host (Mono): the control is made from the loaded class that
                 // carries its CLSID, as COM's registry would; its server assembly is loaded by name.
-                this.ocx = CreateFromLoadedClass(new Guid("123EF3EE-622E-426A-BE88-C1804D488613"), "BrokerControl") as _DYTMCOrd;
+                this.ocx = CreateFromLoadedClass(typeof(SOLRATIXOrdClass).GUID, "BrokerControl") as _DYTMCOrd;
                 if (this.EventHandler_ != null)
                 {
                     Guid iid = typeof(_DYTMCOrdEvents).GUID;

@@ -1,6 +1,5 @@
 namespace FENBEREL.YF {
     using System.Runtime.InteropServices;
-    using YF;
     using Fenvivia;
 
     [ComVisible(false)]
