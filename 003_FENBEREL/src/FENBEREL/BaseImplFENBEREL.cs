@@ -848,7 +848,7 @@ namespace FENBEREL
                 {
                     try
                     {
-                        if ((int)CommonSettings_.LogDetailFlag >= 3)
+                        if (CommonSettings_.LogDetailFlag >= LogDetailLevel.Detail)
                         {
                             WriteLogMsg(MessageLevel.ErrorMessage, string.Format("mcdfGuide.MdcName2Mc Error Exchange {0} Commodity{1}", quot.Exchange, quot.Commodity));
                         }
@@ -985,7 +985,7 @@ namespace FENBEREL
         #endregion
         private void RTLog(string message)
         {
-            if ((int)CommonSettings.LogDetailFlag >= 4)
+            if (CommonSettings.LogDetailFlag >= LogDetailLevel.Debug)
                 WriteLogMsg(MessageLevel.Message, message);
         }
 
@@ -1180,7 +1180,7 @@ namespace FENBEREL
             {
                 MTPA_ConnectionState st = MTPA_ConnectionState._cnsFailed;
                 string msg = "";
-                if ((int)CommonSettings_.LogDetailFlag >= 3)
+                if (CommonSettings_.LogDetailFlag >= LogDetailLevel.Detail)
                     WriteLogMsg(MessageLevel.Message, "SetConnectionState isMCConnectChgCall:" + isMCConnectChgCall.ToString());
                 if (isMCConnectChgCall)
                 {
@@ -1332,7 +1332,7 @@ namespace FENBEREL
             ModifyOrderState.TryGetValue(mcOrderID, out isModifyOrder);
             WashOrderStatus status;
             WM.chkDisableOrderState(mcOrderID, out status);
-            bool isNotWMSet = ((int)status >= 3) || ((int)status < 1);
+            bool isNotWMSet = (status >= WashOrderStatus.NewOrderSending) || (status < WashOrderStatus.CancelSending);
             WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]Is ModifyOrder={2} | DisableOrderState={3} ", trader.APTraderID, apOrder.APOrderID, isModifyOrder, status.ToString()));
             if (isAPOrderChanged == true && isModifyOrder == false)
             {
@@ -1355,7 +1355,7 @@ namespace FENBEREL
                                                            isAPOrderChanged.ToString(),                                                           
                                                            thisCanceled,
                                                            apOrder.WorkLeavesQty));
-            if (MCOrder2APOrder.ContainsKey(mcOrderID) && isModifyOrder != false && (int)status < 5 && isAPOrderChanged != false)
+            if (MCOrder2APOrder.ContainsKey(mcOrderID) && isModifyOrder != false && status < WashOrderStatus.Submitted && isAPOrderChanged != false)
             {
                 //因修改數量而刪單
                 if (apOrder.WorkLeavesQty > 0 && apOrder.APOrderType != APOrderType.WashOutPending) return;
@@ -1434,13 +1434,13 @@ namespace FENBEREL
             double thisAmt = thisFilledAmount;
 
             //設定洗價機狀態
-            WM.setDisableOrderState(mcOrderID, (int)apOrder.OrderStatus == 7 ? WashOrderStatus.PartialFilled : WashOrderStatus.FullFilled);
+            WM.setDisableOrderState(mcOrderID, apOrder.OrderStatus == APOrderStatus.PartiallyFilled ? WashOrderStatus.PartialFilled : WashOrderStatus.FullFilled);
 
             //方式一：抓報單時的MC即時報價  方式二：(已棄用)抓對該商品所有MC即時報價的平均
             double trprice = 0;
             double avgprice = 0;
 
-            if (apOrder.LastFillPrice == 0 || apOrder.AvgFillPrice == 0 && (int)apOrder.APOrderType == 33)
+            if (apOrder.LastFillPrice == 0 || apOrder.AvgFillPrice == 0 && apOrder.APOrderType == APOrderType.WashOutPending)
             {
                 WashMachine.SymbolPrice marketPrice = null;
                 string BorkSymbolName = "";
@@ -1514,7 +1514,7 @@ namespace FENBEREL
                                     m_orders.TryGetValue(mcOrderID.ToString(), out MCOrder);
                                     var oldPos = pos.Position;
                                     pos.CurrentPrice = apOrder.AvgFillPrice == 0 ? avgprice : apOrder.AvgFillPrice;
-                                    if (((int)apOrder.APOrderType & 32) == 32)
+                                    if ((apOrder.APOrderType & APOrderType.WashOut) == APOrderType.WashOut)
                                     {
                                         pos.Position += MCOrder.Action == MTPA_OrdrActn._ordActnBuy ? thisFilled : -thisFilled;
                                     }
@@ -2084,7 +2084,7 @@ namespace FENBEREL
             WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]Multicharts CancelOrder傳送中...", TraderID, OrderID));
             WashOrderStatus wST;
             WM.chkDisableOrderState(OrderID, out wST);
-            bool isFromWashMac = (int)wST >= 1;
+            bool isFromWashMac = wST >= WashOrderStatus.CancelSending;
             if (isFromWashMac && !checkIsMTrade(TraderID))
             {
                 WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]委託(不預掛)已觸價無法取消", TraderID, OrderID));
@@ -2691,7 +2691,7 @@ namespace FENBEREL
         /// <returns>ture/false</returns>
         private bool checkIsMTrade(int MCTraderID)
         {
-            if (MCTraderID > Convert.ToInt32("-100") && MCTraderID <= Convert.ToInt32("-1"))
+            if (MCTraderID > -100 && MCTraderID <= -1)
             {
                 return true;
             }

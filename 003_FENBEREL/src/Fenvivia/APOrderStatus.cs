@@ -1,7 +1,7 @@
 namespace Fenvivia
 {
     /// <summary>
-    /// BaseImplFENBEREL compares with 7 for a partly filled order.
+    /// State of an AP order; BaseImplFENBEREL tells a partly filled order by PartiallyFilled.
     /// </summary>
     public enum APOrderStatus
     {

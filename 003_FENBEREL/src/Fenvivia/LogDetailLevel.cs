@@ -1,7 +1,7 @@
 namespace Fenvivia
 {
     /// <summary>
-    /// Log detail, compared by value (BaseImplFENBEREL logs extra detail at 3 and 4).
+    /// Log detail, compared by order (BaseImplFENBEREL logs extra detail at Detail and Debug).
     /// </summary>
     public enum LogDetailLevel
     {
