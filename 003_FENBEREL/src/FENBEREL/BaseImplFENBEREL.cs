@@ -417,26 +417,26 @@ namespace FENBEREL
         }
         #endregion
 
-        public void Add2Traders(int apTraderID_, string key,int mcTraderID_,SortedList<string, List<string>> T)
+        public void Add2Traders(int apTraderID_, string key,int mcTraderID_,SortedList<string, List<string>> traderMap)
         {
-            List<string> t = null;
+            List<string> traders = null;
             if (string.IsNullOrEmpty(key))
                 return;
 
             var nowValue = string.Format("{0}|{1}" , mcTraderID_ , apTraderID_);
 
-            if (T.TryGetValue(key, out t))
+            if (traderMap.TryGetValue(key, out traders))
             {
-                if (!t.Contains(nowValue))
+                if (!traders.Contains(nowValue))
                 {
-                    t.Add(nowValue);
+                    traders.Add(nowValue);
                 }
             }
             else
             {
-                t = new List<string>();
-                t.Add(nowValue);
-                T.Add(key, t);
+                traders = new List<string>();
+                traders.Add(nowValue);
+                traderMap.Add(key, traders);
             }
         }
 
@@ -543,9 +543,6 @@ namespace FENBEREL
         {
             AssemblyName Asmb = System.Reflection.Assembly.GetExecutingAssembly().GetName();
             var v = Asmb.Version;
-            var dt = new DateTime(2000, 1, 1);
-            var dt1 = dt.AddDays(v.Build);
-            var dt2 = dt1.AddSeconds(v.Revision * 2);
             WriteLogMsg(MessageLevel.Message, string.Format("版本: {0} {1} {2} Build @ {3}",
                 Asmb.Name,
                 v,
@@ -725,7 +722,7 @@ namespace FENBEREL
         /// <summary>
         /// 解除商品訂閱
         /// </summary>
-        private void UnSubscribeDate(ArkSubscribeProxyItem Proxy)
+        private void UnSubscribeData(ArkSubscribeProxyItem Proxy)
         {
             string symbol = string.Empty;
             try
@@ -998,12 +995,12 @@ namespace FENBEREL
 
             foreach(var mctraderObj in MCTraderList)
             {
-                foreach (var apOrderObj in mctraderObj.Value.APTraderInfos)
+                foreach (var apTraderObj in mctraderObj.Value.APTraderInfos)
                 {
-                    if (APTrder2MCTrader.ContainsKey(apOrderObj.Value.APTrderID))
+                    if (APTrder2MCTrader.ContainsKey(apTraderObj.Value.APTrderID))
                     {
-                        APTrder2MCTrader.Remove(apOrderObj.Value.APTrderID);
-                        base.DeleteTrader(apOrderObj.Value.APTrderID);
+                        APTrder2MCTrader.Remove(apTraderObj.Value.APTrderID);
+                        base.DeleteTrader(apTraderObj.Value.APTrderID);
                     }
                 }
             }
@@ -1277,9 +1274,9 @@ namespace FENBEREL
         }
         public override void OnOrderReject(APTrader trader, bool isAPOrderChanged, APOrder apOrder, BrokerOrder border)
         {
-            bool ischeng = chkIsChgOrder(apOrder.APOrderID);
+            bool isChgOrder = chkIsChgOrder(apOrder.APOrderID);
 
-            if (isAPOrderChanged || ischeng)                                                            //改變狀態才送給MC               
+            if (isAPOrderChanged || isChgOrder)                                                            //改變狀態才送給MC               
             {
                 OnOrderState(trader, apOrder.APSymbolID, border.AccRec.AccKey, apOrder.APOrderID, MTPA_OrdrsStatus._ordStatusRejected, apOrder.APFilledQuantity, apOrder.AvgFillPrice, apOrder.LastFillPrice, border.OrderNo, border.LastMessage);
             }
@@ -1292,8 +1289,8 @@ namespace FENBEREL
             {
                 WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]OnOrderSubmited", trader.APTraderID, apOrder.APOrderID));
                 {
-                    bool ischeng = chkIsChgOrder(apOrder.APOrderID);
-                    if (isAPOrderChanged || ischeng)    //改變狀態才送給MC               
+                    bool isChgOrder = chkIsChgOrder(apOrder.APOrderID);
+                    if (isAPOrderChanged || isChgOrder)    //改變狀態才送給MC               
                     {
                         OnOrderState(trader, apOrder.APSymbolID, border.AccRec.AccKey, apOrder.APOrderID, MTPA_OrdrsStatus._ordStatusSubmitted, apOrder.APFilledQuantity, apOrder.AvgFillPrice, apOrder.LastFillPrice, border.OrderNo, border.LastMessage);
                     }
@@ -1325,10 +1322,10 @@ namespace FENBEREL
        
         public override void OnOrderCanceled(APTrader trader, bool isAPOrderChanged, APOrder apOrder, BrokerOrder border, int thisCanceled)
         {
-            int apolikeOrderID= apOrder.APOrderID;
+            int oldAPOrderID= apOrder.APOrderID;
             int mcOrderID=0;
             bool isModifyOrder = false;
-            APOrder2MCOrder.TryGetValue(apolikeOrderID, out mcOrderID);
+            APOrder2MCOrder.TryGetValue(oldAPOrderID, out mcOrderID);
             ModifyOrderState.TryGetValue(mcOrderID, out isModifyOrder);
             WashOrderStatus status;
             WM.chkDisableOrderState(mcOrderID, out status);
@@ -1365,7 +1362,7 @@ namespace FENBEREL
                 if (apOrder.AfterChgQty > 0) newOrder.Quantity_ = apOrder.AfterChgQty;
                 string msgReject = "";
                 int NewOrderId = trader.PlaceOrder(ref newOrder, out apOrder, out msgReject);
-                WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}]ModifyOrder SendNewOrder:MCOrderID={3},OldAPOrderID={2},newAPOrderID={1}", trader.APTraderID,NewOrderId,apolikeOrderID,mcOrderID));
+                WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}]ModifyOrder SendNewOrder:MCOrderID={3},OldAPOrderID={2},newAPOrderID={1}", trader.APTraderID,NewOrderId,oldAPOrderID,mcOrderID));
                 if (string.IsNullOrEmpty(msgReject))
                 {
                     if (mcOrderID != 0)
@@ -1443,10 +1440,10 @@ namespace FENBEREL
             if (apOrder.LastFillPrice == 0 || apOrder.AvgFillPrice == 0 && apOrder.APOrderType == APOrderType.WashOutPending)
             {
                 WashMachine.SymbolPrice marketPrice = null;
-                string BorkSymbolName = "";
-                if (m_rt_symbols.TryGetValue(apOrder.APSymbolID, out BorkSymbolName))
+                string brokerSymbolName = "";
+                if (m_rt_symbols.TryGetValue(apOrder.APSymbolID, out brokerSymbolName))
                 {
-                    var bsN = BorkSymbolName.Split(new char[] { ',' });
+                    var bsN = brokerSymbolName.Split(new char[] { ',' });
                     if (WM.GetCurrentPrice(bsN[0], out marketPrice))
                     {
                         trprice = (apOrder.LastFillPrice == 0) ? marketPrice.Price : apOrder.LastFillPrice;
@@ -1702,12 +1699,12 @@ namespace FENBEREL
                 {
                     foreach (string s in traders)
                     {
-                        string[] s2 = s.Split(new char[] { '|' });
+                        string[] traderids = s.Split(new char[] { '|' });
                         MCTrader trd = null;
-                        if (MCTraderList.TryGetValue(int.Parse(s2[0]), out trd))
+                        if (MCTraderList.TryGetValue(int.Parse(traderids[0]), out trd))
                         {                         
                             ApTraderInfo apinfos = null;
-                            if (trd.APTraderInfos.TryGetValue(int.Parse(s2[1]), out apinfos))
+                            if (trd.APTraderInfos.TryGetValue(int.Parse(traderids[1]), out apinfos))
                             {
                                 foreach (var sym in apinfos.PositionInfos.Values)
                                 {
@@ -2006,7 +2003,6 @@ namespace FENBEREL
                 WM.CleanDisableOrders("國內");
                 WM.CleanDisableOrders("國外");
 
-                var cnt=ArkSubScribeProxyItems.Count;
                 MTPA_MCSymbolInfo2 sym2;
                 ArkSubscribeProxyItem Proxy;
                 foreach (var m in m_rt_symbols.Values)
@@ -2245,27 +2241,27 @@ namespace FENBEREL
             {
                 int res = checkIsClose(BrokerSymbolName, Account, Order.Action == ATPluginInterface.MTPA_OrdrActn._ordActnBuy ? Order.Quantity : -Order.Quantity);
                 bool showmsg = false;
-                string ismsg = string.Empty;
+                string orderKind = string.Empty;
                 string msgAct = Order.Action == ATPluginInterface.MTPA_OrdrActn._ordActnBuy ? "買進" : "賣出";
                 switch (res)
                 {
                     case 0:
                         WriteLogMsg(MessageLevel.Message, "一般單委託");
-                        ismsg = "一般單";
+                        orderKind = "一般單";
                         break;
                     case 1:
                         WriteLogMsg(MessageLevel.Message, "平倉單委託");
-                        ismsg = "平倉單";
+                        orderKind = "平倉單";
                         showmsg = true;
                         break;
                     case 2:
                         WriteLogMsg(MessageLevel.Message, "反轉單委託");
-                        ismsg = "反轉單";
+                        orderKind = "反轉單";
                         showmsg = true;
                         break;
                 }
                 // 如果選是(YES) 就送出, 否則中止
-                if (showmsg && !checkOrdersDlg_.ExcuteCloseOrder(Account, msgAct, ismsg, Order.Quantity))
+                if (showmsg && !checkOrdersDlg_.ExcuteCloseOrder(Account, msgAct, orderKind, Order.Quantity))
                 {
                     int APOrderID = FetchAPOrderID();
                     string msg = string.Format("[{0}:{1}]使用者取消委託", TraderId, APOrderID);
@@ -2372,12 +2368,12 @@ namespace FENBEREL
             if (!string.IsNullOrEmpty(Account))
             {
                 TraderAdditionalParams par = (TraderAdditionalParams)AdditionalParams;
-                string[] temp = Account.Split(new char[] { '-' });
-                if(temp.Length >= 3)
+                string[] accountParts = Account.Split(new char[] { '-' });
+                if(accountParts.Length >= 3)
                 {
-                    par.BranchID = temp[0];
-                    par.AcNo = temp[1];
-                    par.SubAcNo = temp[2];
+                    par.BranchID = accountParts[0];
+                    par.AcNo = accountParts[1];
+                    par.SubAcNo = accountParts[2];
                 }
             }
             else
@@ -2631,12 +2627,12 @@ namespace FENBEREL
                 {
                     foreach (string s in traders)
                     {
-                        string[] s2 = s.Split(new char[] { '|' });
+                        string[] traderids = s.Split(new char[] { '|' });
                         MCTrader trd = null;
-                        if (MCTraderList.TryGetValue(int.Parse(s2[0]), out trd))
+                        if (MCTraderList.TryGetValue(int.Parse(traderids[0]), out trd))
                         {
                             ApTraderInfo aptrader = null;
-                            if (trd.APTraderInfos.TryGetValue(int.Parse(s2[1]), out aptrader) && aptrader.Account == account)
+                            if (trd.APTraderInfos.TryGetValue(int.Parse(traderids[1]), out aptrader) && aptrader.Account == account)
                             {
                                 PositionInfo pos;
                                 if (aptrader.PositionInfos.TryGetValue(_sym, out pos))
@@ -2832,12 +2828,12 @@ namespace FENBEREL
         {
             var outSymName = FENBERELTools.MakeMCSymbolID(ref MCSymbolInfo);
             var apSymbol = MCSymbolInfo.SymbolName;
-            string temName;
-            if (!ApSymbol2BrokerSymbolNameMap.TryGetValue(apSymbol, out temName))
+            string oldBrokerSymbolName;
+            if (!ApSymbol2BrokerSymbolNameMap.TryGetValue(apSymbol, out oldBrokerSymbolName))
             {
                 ApSymbol2BrokerSymbolNameMap.Add(apSymbol, outSymName);
             }
-            else if (temName != outSymName)
+            else if (oldBrokerSymbolName != outSymName)
             {
                 ApSymbol2BrokerSymbolNameMap[apSymbol] = outSymName;
             }
@@ -2894,14 +2890,14 @@ namespace FENBEREL
         void ATPluginInterface.MTPA_ITradingPluginOrders3Modify.ModifyOrder(int TraderId, int OrderID, string BrokerSymbolName, string Account, object AdditionalParams, MTPA_SOrder3 Order, MTPA_ModifiableOrderFields fFields)
         {
             int apTraderID = 0; //為了區分不同trader
-            int mapSymbolID = 0; //為了區分不同商品
+            int apOrderID = 0; //為了區分不同委託
             MCTrader _MCTrader = null;
             if (MCTraderList.TryGetValue(TraderId, out _MCTrader))
             {
                 apTraderID = _MCTrader.GetAPTraderIDbyOrderID(OrderID);
             }
             double tempLastPrice = WM.GetCurrentPrice(BrokerSymbolName);
-            WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]Modify Order 傳送中...市價{2}", apTraderID == 0 ? TraderId : apTraderID, MCOrder2APOrder.TryGetValue(OrderID, out mapSymbolID) ? mapSymbolID : OrderID, tempLastPrice));
+            WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]Modify Order 傳送中...市價{2}", apTraderID == 0 ? TraderId : apTraderID, MCOrder2APOrder.TryGetValue(OrderID, out apOrderID) ? apOrderID : OrderID, tempLastPrice));
             ModifyOrder2(TraderId, OrderID, BrokerSymbolName, Account, AdditionalParams, Order, fFields);
         }
 
@@ -3055,17 +3051,17 @@ namespace FENBEREL
                     if (neworder.PType_ == OrderPType.MKT && aporder.APOrderType == APOrderType.WashOut)         //洗價機掛限價/停價改掛市價
                     {
                         string msgReject = string.Empty;
-                        int mcNewOrderID = aporder.APOrderID;                        
+                        int oldAPOrderID = aporder.APOrderID;                        
                         WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]ModifyCancel", apTraderID, aporderId));
                         BrokerCancelState ret = this.CancelOrder(trader, aporderId);
                         WM.RemoveOrder(OrderID);
                         WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}]Modify Order CancelOrderState:{2}", apTraderID,aporderId,ret.ToString()));
                         WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}]ModifySendMarketOrder 傳送中", apTraderID,aporderId,trader.StrategyName));
-                        int orderid = base.PlaceOrder(trader, ref neworder, out aporder, out msgReject);
+                        int newAPOrderID = base.PlaceOrder(trader, ref neworder, out aporder, out msgReject);
                         if (string.IsNullOrEmpty(msgReject))
                         {
-                            changAPOrderID(OrderID, orderid, mcNewOrderID, true);//修改AporderID與洗價機指標
-                            WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}] OldAPOrderID=[{2}]", apTraderID,orderid,mcNewOrderID));
+                            changAPOrderID(OrderID, newAPOrderID, oldAPOrderID, true);//修改AporderID與洗價機指標
+                            WriteLogMsg(MessageLevel.Message, string.Format("[{0}:{1}][{2}] OldAPOrderID=[{2}]", apTraderID,newAPOrderID,oldAPOrderID));
                         }
                     }
                     else if (status >= WashOrderStatus.NewOrderSending)
@@ -3100,8 +3096,7 @@ namespace FENBEREL
         object MTPA_ITraderPropertiesInfo.get_Property(int TraderId, object _additional_params, MTPA_TraderProperties _property)
         {
             TraderAdditionalParams p = (TraderAdditionalParams)_additional_params;
-            MTPA_TraderProperties qq = _property;
-            if (qq == MTPA_TraderProperties._traderPropertyAccountID)
+            if (_property == MTPA_TraderProperties._traderPropertyAccountID)
             {
                 if (string.IsNullOrEmpty(p.BranchID) && string.IsNullOrEmpty(p.AcNo) && string.IsNullOrEmpty(p.SubAcNo) && !string.IsNullOrEmpty(DefAccount_))
                 {
