@@ -31,7 +31,7 @@ using Fenvivia;
             V,
             X,
             Z
-        };
+        }
         ///  <summary> 
         /// Convert ATPluginInterface.MTPA_MCSymbolInfo to a symbol source
         /// for the Message Center or any other subscriber interface.
@@ -144,15 +144,15 @@ using Fenvivia;
             return false;
         }
 
-        private static MTPA_MCSymbolInfo2 _MCSymbolInfo1Convert2(MTPA_MCSymbolInfo _1)
+        private static MTPA_MCSymbolInfo2 _MCSymbolInfo1Convert2(MTPA_MCSymbolInfo symbolInfo)
         {
             MTPA_MCSymbolInfo2 result = new MTPA_MCSymbolInfo2();
-            result.SymbolName = _1.SymbolName;
-            result.SymbolCategory = _1.SymbolCategory;
-            result.SymbolDescription = _1.SymbolDescription;
-            result.SymbolExchange = _1.SymbolExchange;
-            result.SymbolExpiry = _1.SymbolExpiry;
-            result.SymbolRoot = _1.SymbolRoot;
+            result.SymbolName = symbolInfo.SymbolName;
+            result.SymbolCategory = symbolInfo.SymbolCategory;
+            result.SymbolDescription = symbolInfo.SymbolDescription;
+            result.SymbolExchange = symbolInfo.SymbolExchange;
+            result.SymbolExpiry = symbolInfo.SymbolExpiry;
+            result.SymbolRoot = symbolInfo.SymbolRoot;
             // The first info type carries no contract specs, so fixed specs are filled in: point
             // value 1, min move 1, price scale 0.01 and no strike.
             result.BigPointValue = 1;
@@ -229,8 +229,6 @@ using Fenvivia;
 
         public static string ParseWashSymbol(string symbol, string exchange)
         {
-            string result = string.Empty;
-
             BrokerSymbol bs = new BrokerSymbol(symbol);
 
             // Any exchange other than TAIFEX and TAISE uses the letter-month form. TAISE symbols
@@ -244,7 +242,7 @@ using Fenvivia;
                 // For a delivery month of 202403, year is 24 and month is 3, giving SymbolID + "H"
                 // + "24". A month outside 1..12 has no letter, so the bare id comes back, as in
                 // GetTwFutSymbolID.
-                return (month < 1 || month > 12) ? bs.SymbolID : string.Format("{0}{1}{2:D2}", bs.SymbolID, Enum.GetName(typeof(RFSymbolMonth), month).ToString(), year);
+                return (month < 1 || month > 12) ? bs.SymbolID : string.Format("{0}{1}{2:D2}", bs.SymbolID, Enum.GetName(typeof(RFSymbolMonth), month), year);
 
 
             }

@@ -6,5 +6,5 @@ namespace FENBEREL
     public class IEasyLanguageObject
     {
         public IEasyLanguageObject() { }
-    };
+    }
 }

@@ -95,25 +95,25 @@ namespace FENBEREL
                     return item.APTrderID;
                 }
             }
-            int aans;
+            int apTraderID;
             // Only a trader with ID -2 draws fresh IDs from the shared counter; every other trader
             // uses the caller's mcTraderID as the key.
             if (this.MCTraderID != -2)
             {
-                aans = mcTraderID;
+                apTraderID = mcTraderID;
             }
             else
             {
-                aans = MCTrader.APTraderID = MCTrader.APTraderID + 1;
+                apTraderID = MCTrader.APTraderID = MCTrader.APTraderID + 1;
             }
             // An existing entry under the same key is replaced, so reusing mcTraderID for a new
             // strategy drops the earlier mapping.
-            if (this.APTraderInfos.ContainsKey(aans))
+            if (this.APTraderInfos.ContainsKey(apTraderID))
             {
-                this.APTraderInfos.Remove(aans);
+                this.APTraderInfos.Remove(apTraderID);
             }
-            this.APTraderInfos.Add(aans, new ApTraderInfo(account, MCTraderID_, aans, strategyName) { ApSymboID = symboID });
-            return aans;
+            this.APTraderInfos.Add(apTraderID, new ApTraderInfo(account, MCTraderID_, apTraderID, strategyName) { ApSymboID = symboID });
+            return apTraderID;
         }
 
         /// <summary>

@@ -112,5 +112,5 @@ namespace FENBEREL
         //-----------------------------------------------------------------
         ATPluginInterface.MTPA_ITradingPlugin Plugin_ = null;
         bool SyncIsConnectedResult_ = false;
-    };
+    }
 }

@@ -310,9 +310,7 @@ namespace FENBEREL
         public static string GvGetStringByName(string strKey)
         {
             // "GvErrorMessage" is returned as the string value when the name is missing.
-            string str = Marshal.PtrToStringAnsi(GV_GetNamedString(strKey, "GvErrorMessage"));
-
-            return str;
+            return Marshal.PtrToStringAnsi(GV_GetNamedString(strKey, "GvErrorMessage"));
         }
 
         public static string GvGetStringByName(int iIndex)

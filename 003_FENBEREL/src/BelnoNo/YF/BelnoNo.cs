@@ -44,13 +44,13 @@ namespace BelnoNo.YF
             Fenvivia.BrokerLoginDlg loginDialog = new Fenvivia.BrokerLoginDlg();
             // The out values are assigned before the dialog is disposed, so the caller keeps them.
             // The helper form is disposed last.
-            Boolean b = loginDialog.ShowLoginDialog(out MCusername, out MCpassword);
+            Boolean result = loginDialog.ShowLoginDialog(out MCusername, out MCpassword);
             loginDialog.Dispose();
 
             // out of service
             f.Dispose();
 
-            return b;
+            return result;
         }
         /// <summary>
         /// 取得系統時間月份 (1~12)
