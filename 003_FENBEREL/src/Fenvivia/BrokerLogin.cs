@@ -165,14 +165,14 @@ namespace Fenvivia
                 string path = this.logPath + "Login\\";
                 DateTime now = DateTime.Now;
                 string fileName = string.Format("{0}login{1}{2:00}{3:00}.log", new object[] { path, now.Year, now.Month, now.Day });
-                string dateNow = string.Format("{0} {1} 訊息:{2}", now.ToShortDateString(), now.TimeOfDay, message);
+                string logLine = string.Format("{0} {1} 訊息:{2}", now.ToShortDateString(), now.TimeOfDay, message);
                 if (!Directory.Exists(path))
                 {
                     Directory.CreateDirectory(path);
                 }
-                using (StreamWriter dRead = new StreamWriter(fileName, true))
+                using (StreamWriter writer = new StreamWriter(fileName, true))
                 {
-                    dRead.WriteLine(dateNow);
+                    writer.WriteLine(logLine);
                 }
             }
             catch (Exception ex)
@@ -198,8 +198,8 @@ namespace Fenvivia
 
                     if (tp != null)
                     {                       
-                        object obj = Activator.CreateInstance(tp);
-                        obj.GetType().GetMethod("ShowProperties").Invoke(obj, args);
+                        object dataFeed = Activator.CreateInstance(tp);
+                        dataFeed.GetType().GetMethod("ShowProperties").Invoke(dataFeed, args);
                         
                     }
                     else
@@ -733,9 +733,9 @@ namespace Fenvivia
         #endregion
 
         #region 訊息顯示
-        protected void ShowMessage(string messge)
+        protected void ShowMessage(string message)
         {
-            MessageBox.Show(messge, this.strCapition, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+            MessageBox.Show(message, this.strCapition, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
         }
 
         #endregion

@@ -456,7 +456,7 @@ namespace Fenvivia
             {
                 // Any exception only shows its message. If neither button was checked yet, the
                 // ServerSelect getter still yields 0.
-                MessageBox.Show(this, ex.Message.ToString());
+                MessageBox.Show(this, ex.Message);
             }
         }
 
@@ -688,12 +688,12 @@ namespace Fenvivia
 
                 // RootDirectory is joined without a separator, so it must end with a backslash for
                 // these paths to resolve.
-                FileVersionInfo versionInfo1 = FileVersionInfo.GetVersionInfo(RootDirectory + @"Obbera MultiCharts.exe");
+                FileVersionInfo mainVersionInfo = FileVersionInfo.GetVersionInfo(RootDirectory + @"Obbera MultiCharts.exe");
 
-                FileVersionInfo versionInfo2 = FileVersionInfo.GetVersionInfo(RootDirectory + @"Datafeeds\KWAYV2\Datafeed.ObberaV2.dll");
+                FileVersionInfo datafeedVersionInfo = FileVersionInfo.GetVersionInfo(RootDirectory + @"Datafeeds\KWAYV2\Datafeed.ObberaV2.dll");
 
-                labMainVer.Text = versionInfo1.ProductVersion.ToString();
-                labDatafeedVer.Text = versionInfo2.ProductVersion.ToString();
+                labMainVer.Text = mainVersionInfo.ProductVersion.ToString();
+                labDatafeedVer.Text = datafeedVersionInfo.ProductVersion.ToString();
             }
             catch (System.Exception ex)
             {
@@ -722,8 +722,8 @@ namespace Fenvivia
             // One minute-precision stamp names both the archive and the root folder inside it, so
             // two starts within the same minute produce the same file name.
             DateTime NowTime = System.DateTime.Now;
-            string pathMClogs = Path.Combine(Application.LocalUserAppDataPath.ToString(), "Logs");
-            string pathMCLogZip = Path.Combine(Application.LocalUserAppDataPath.ToString(), "MCLogZip");
+            string pathMClogs = Path.Combine(Application.LocalUserAppDataPath, "Logs");
+            string pathMCLogZip = Path.Combine(Application.LocalUserAppDataPath, "MCLogZip");
             string MCLogZipName = Path.Combine(pathMCLogZip, string.Format("{0}.zip", NowTime.ToString("yyyyMMddHHmm")));
             // 指定你要寫到哪個目錄底下。
             if (!Directory.Exists(pathMCLogZip))

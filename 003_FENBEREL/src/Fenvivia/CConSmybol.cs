@@ -117,9 +117,7 @@ namespace Fenvivia
 
             string strDay = strSymbol.Substring(4, strSymbol.Length - 4);//取得AA_2?????
 
-            bool b = m_DiSymFile.TryGetValue(strSym, out nCon);//取出Con檔Index
-
-            if (!b)
+            if (!m_DiSymFile.TryGetValue(strSym, out nCon))//取出Con檔Index
             {
                 //若該商品不存在矩陣檔中則直接回傳  合約對到ATP有分別特別註明的清單
                 return strSymbol;

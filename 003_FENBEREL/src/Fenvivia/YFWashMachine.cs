@@ -406,12 +406,12 @@ namespace Fenvivia
                 EventHandler<EventArgs> BaseMarketOrderSender = (sender, e) =>
                 {
                     APTrader tTrader;
-                    MethodInvoker Marker = null;
+                    MethodInvoker sendMarketOrder = null;
                     // Off the control's thread the work is posted with BeginInvoke, so this method
                     // returns before the cancel and place calls run.
                     if (InvokeRequired)
                     {
-                        Marker = delegate ()
+                        sendMarketOrder = delegate ()
                         {
                             int oldAPOrderID = w.APOrderID;
                             switch (w.SOrder.PType_)
@@ -435,11 +435,11 @@ namespace Fenvivia
                                 TradingCenter.WriteLogMsg(MessageLevel.Message, String.Format("[{0}:{1}][{2}]MarketCancelOrder 傳送中1", w.APTrderID, w.APOrderID, trader.StrategyName));
                                 TradingCenter.CancelOrder(trader, w.APOrderID);
                                 TradingCenter.WriteLogMsg(MessageLevel.Message, String.Format("[{0}:{1}][{2}]MarketSendNewOrder 傳送中1", w.APTrderID, w.APOrderID, trader.StrategyName));
-                                APOrder orderseted;
+                                APOrder placedOrder;
 
                                 w.SOrder.WashOrderFlag = true;
                                 String rejectMsg;
-                                int newAPOrderID = TradingCenter.PlaceOrder(trader, ref w.SOrder, out orderseted,out rejectMsg);
+                                int newAPOrderID = TradingCenter.PlaceOrder(trader, ref w.SOrder, out placedOrder,out rejectMsg);
                                 // An empty reject message means the new order was accepted; only
                                 // then are the ID mapping and state moved to the new order.
                                 if (string.IsNullOrEmpty(rejectMsg))
@@ -453,7 +453,7 @@ namespace Fenvivia
                                     // The reject report runs on a new thread that calls Invoke
                                     // back onto the control thread; BeginInvoke is still running
                                     // here, so a direct Invoke would have to wait for it.
-                                    ThreadStart LogProgram = delegate ()
+                                    ThreadStart reportReject = delegate ()
                                     {
 
                                         Invoke((MethodInvoker)delegate ()
@@ -461,8 +461,8 @@ namespace Fenvivia
                                             (this.TradingCenter as FENBEREL.BaseImplFENBEREL).OnOrderState(trader, w.BrokerSymbolName, w.Acccount, oldAPOrderID, ATPluginInterface.MTPA_OrdrsStatus.Error_, 0, 0, 0, "", rejectMsg);
                                         });
                                     };
-                                    Thread TcpHostInvoker = new Thread(LogProgram);
-                                    TcpHostInvoker.Start();
+                                    Thread rejectReportThread = new Thread(reportReject);
+                                    rejectReportThread.Start();
 
                                 }
                                 TradingCenter.WriteLogMsg(MessageLevel.Message, String.Format("[{0}:{1}][{2}] OldAPOrderID=[{2}]", w.APTrderID, newAPOrderID, oldAPOrderID));
@@ -473,7 +473,7 @@ namespace Fenvivia
                             }
 
                         };
-                        BeginInvoke(Marker);
+                        BeginInvoke(sendMarketOrder);
                     }
                     else
                     {
@@ -552,7 +552,7 @@ namespace Fenvivia
             if (this.WashOrderList.TryGetValue(MCOrderID, out order))
             {
                 state = order.washOrderState;
-                isMarket = order.isSetMarlet;
+                isMarket = order.isSetMarket;
                 return true;
             }
             else
@@ -718,7 +718,7 @@ namespace Fenvivia
         public string Acccount;
         public bool CancelSend;
 
-        public bool isSetMarlet;
+        public bool isSetMarket;
 
         public WashOrder(int mcTraderID, int aptraderID, int mcOrderID, int aporderID, SNewOrder sorder, string SymbolName, string account)
         {
@@ -748,7 +748,7 @@ namespace Fenvivia
             if (SOrder.PType_ == OrderPType.Market) //如果改完是市價，則status是Submitted
             {
                 this.washOrderState = WashOrderStatus.Submitted;
-                this.isSetMarlet = true;
+                this.isSetMarket = true;
             }
 
         }
