@@ -352,7 +352,7 @@ namespace Fenvivia
         }
 
         //=================================================================
-        // CONTRACT (broker side -> trading center): BrokerConnection calls these.
+        // Broker side -> trading center: BrokerConnection calls these.
         //-----------------------------------------------------------------
         public virtual void OnBrokerConnectionState(BrokerConnection conn, BrokerConnectionState state, string message)
         {

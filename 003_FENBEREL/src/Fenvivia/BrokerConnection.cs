@@ -76,7 +76,7 @@ namespace Fenvivia
             }
         }
 
-        // CONTRACT (trading center -> broker side)
+        // Trading center -> broker side
         public BrokerConnectionState State
         {
             get { return state_; }
@@ -398,17 +398,17 @@ namespace Fenvivia
         }
 
         /// <summary>
-        /// A position the broker reports (quantity signed: + buy, - sell) goes to the trading center. flag: the
-        /// row gives the symbol's whole position; otherwise only the symbol's first row in this query replaces
-        /// the position and later rows add to it.
+        /// A position the broker reports (quantity signed: + buy, - sell) goes to the trading center.
+        /// isResetQty: the row gives the symbol's whole position; otherwise only the symbol's first row in this
+        /// query replaces the position and later rows add to it.
         /// </summary>
-        public void AddInventory(AccRec accRec, BrokerSymbol bsymb, int qty, bool flag)
+        public void AddInventory(AccRec accRec, BrokerSymbol bsymb, int qty, bool isResetQty)
         {
             bool first;
             lock (inventoryKeys_)
                 first = inventoryKeys_.Add(accRec.AccKey + "|" + bsymb.SymbolKey);
             if (tradingCenter_ != null)
-                tradingCenter_.AddInventoryOutsideOrd(accRec, bsymb, InventoryKind.Net, qty, 0, flag || first);
+                tradingCenter_.AddInventoryOutsideOrd(accRec, bsymb, InventoryKind.Net, qty, 0, isResetQty || first);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace Fenvivia
     /// </summary>
     public interface IBrokerOrderOwner
     {
-        // CONTRACT (broker side -> owner): a BrokerOrder calls its owner when the broker reports a change.
+        // A BrokerOrder calls its owner when the broker reports a change.
         void OnBrokerOrderSubmitted(BrokerOrder border);
         void OnBrokerOrderRejected(BrokerOrder border);
         void OnBrokerOrderFilled(BrokerOrder border, int thisFilled, double thisFilledAmount);
