@@ -1,6 +1,6 @@
 /*
  * Stand-in for the host platform's global-variable library (GlobalVariable.dll), which cannot be had here.
- * It exports the GV_* entry points that 003_FENBEREL/src/FENBEREL/UseGvData.cs imports, with the
+ * It exports the GV_* entry points that FENBEREL/src/FENBEREL/UseGvData.cs imports, with the
  * signatures declared there, and keeps the values in this process's memory:
  * booleans, integers, floats, doubles and strings by index and by name. Named variables are numbered
  * in the order they were first set (the ...ByNum look-ups); the reset calls drop all named variables of
